@@ -1,0 +1,23 @@
+using System;
+
+namespace Data
+{
+    [Serializable]
+    public class SoundName
+    {
+        public string Name;
+        
+        
+        /// <summary>
+        /// Lets plain strings be assigned where a SoundName is expected.
+        /// </summary>
+        public static implicit operator SoundName(string value){
+            return new SoundName{Name = value};
+        }
+
+        public static implicit operator string(SoundName value){
+            // A null SoundName throws here.
+            return value.Name;
+        }
+    }
+}

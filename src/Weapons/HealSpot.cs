@@ -1,0 +1,11 @@
+namespace Weapons
+{
+    /// <summary>
+    /// Uses only the fields of Weapon.
+    /// </summary>
+    [System.Serializable]
+    public class HealSpot : Weapon
+    {
+        
+    }
+}
