@@ -40,6 +40,7 @@ namespace Default
             if (instance == null)
             {
                 instance = Instantiate(Resources.Load<LoadLevel>("LoadLevel"));
+                DontDestroyOnLoad(instance.gameObject);
             }
         }
 

@@ -196,7 +196,7 @@ namespace Game
 						stageUnits.Add(go);
 
 						if (stage.unitShotsCount > 0)
-							StartCoroutine(ShootDelayed(go, Game.Unit.Weapon.Purpose.Basic, Random.value * 0.5f, stage.unitShotsCount));
+							StartCoroutine(ShootDelayed(go, Weapon.Purpose.Basic, Random.value * 0.5f, stage.unitShotsCount));
 
 						if (unitSpawnFxPrefab)
 							Instantiate(unitSpawnFxPrefab, target);

@@ -30,6 +30,7 @@ namespace Hangar
 		private IEnumerator Start()
 		{
 			SoundManager.PlayMusic("SampleArtist_-_Unreached");
+			SetAmplitudeUserProperties();
 			// With a null callback this only grants pending level rewards and records the current
 			// level unless the level changed since the last check.
 			LevelUp.Show(null);

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Dordevel;
+using Dordevel.UI;
 
 namespace Hangar
 {

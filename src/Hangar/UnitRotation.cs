@@ -2,6 +2,7 @@ using Hangar.UnitsSelector;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Dordevel;
+using Dordevel.UI;
 
 namespace Hangar
 {

@@ -1,4 +1,4 @@
-using Game;
+using Game.Unit;
 
 namespace Weapons
 {

@@ -85,8 +85,10 @@ namespace Dordevel.UI
             if (_instance != null)
             {
                 // Only this component is destroyed, not its GameObject, so the extra copy's object
-                // stays in the scene.
+                // stays in the scene. Its scene was loaded again, so the kept controller shows the
+                // first screen there unless a screen is waiting for this load.
                 Destroy(this);
+                if (_waitForLoadedScene == null) _instance.Show(null, _instance._locator.FindScreenOfType(Type.GetType(FirstScreen)));
                 return;
             }
             _instance = this;

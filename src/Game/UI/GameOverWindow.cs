@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Hangar;
 using Default.Utils;
-using Weapon;
 using Game.Unit;
 using Data;
 using DG.Tweening;

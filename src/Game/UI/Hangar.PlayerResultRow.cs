@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Game.Unit;
-using Weapon;
 using Game.UI;
 
 namespace Game.UI

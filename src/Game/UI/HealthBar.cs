@@ -223,7 +223,7 @@ namespace Game.UI
 
                 healthDeltaPerDamageTextAnimation += healthDelta;
 
-                var isFriendly = (_target.Team == Unit.GameInfo.PlayerUnit.UnitController.Team);
+                var isFriendly = (_target.Team == GameInfo.PlayerUnit.UnitController.Team);
                 var isRecover = healthDeltaPerDamageTextAnimation > 0;
                 
                 // Green-style colour when a friend heals or an enemy is hurt: the colour flag is

@@ -62,11 +62,11 @@ namespace Game.UI
             {
                 targets.Add(visible[i].UnitController);
             }
-            for (int i = 0; i < Unit.GameInfo.Units.Count; i++)
+            for (int i = 0; i < GameInfo.Units.Count; i++)
             {
-                if (Unit.GameInfo.Units[i].UnitController.Team == playerTank.Team)
+                if (GameInfo.Units[i].UnitController.Team == playerTank.Team)
                 {
-                    targets.Add(Unit.GameInfo.Units[i].UnitController);
+                    targets.Add(GameInfo.Units[i].UnitController);
                 }
             }
 

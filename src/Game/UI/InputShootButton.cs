@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Game.Unit;
-using Weapon;
+using static Weapon;
 
 namespace Game.UI
 {

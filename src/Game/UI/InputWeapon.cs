@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Weapon;
+using static Weapon;
 using Game.Unit;
 
 namespace Game.UI
@@ -43,7 +43,7 @@ namespace Game.UI
 		private bool Aiming
 		{
 			get { 
-				Weapon.Weapon weapon = AimingButton ? WeaponController.GetWeapon(AimingButton.Purpose) : null;
+				Weapon weapon = AimingButton ? WeaponController.GetWeapon(AimingButton.Purpose) : null;
 				return aimingFinger != AimingFingerNone && weapon != null && weapon.Aimable;
 			}
 		}
@@ -72,7 +72,7 @@ namespace Game.UI
 		public void Init(WeaponController weaponController)
 		{
 			WeaponController = weaponController;
-			foreach (KeyValuePair<Purpose, Weapon.Weapon> pair in weaponController.Weapons)
+			foreach (KeyValuePair<Purpose, Weapon> pair in weaponController.Weapons)
 			{
 				int purposeIndex = (int)pair.Key;
 				// Buttons are indexed by Purpose value; weapons with no matching slot get no
@@ -100,9 +100,9 @@ namespace Game.UI
 					AimingButton = shootButtons[i];
 					break;
 				}
-				// A touch missing every button falls back to the first Main button, so tapping
+				// A touch missing every button falls back to the first Basic button, so tapping
 				// anywhere fires the main weapon.
-				if (AimingButton == null && shootButtons[i].Purpose == Purpose.Main) // Try catch first main purpose
+				if (AimingButton == null && shootButtons[i].Purpose == Purpose.Basic) // Try catch first main purpose
 					AimingButton = shootButtons[i];
 			}
 

@@ -2,6 +2,7 @@ namespace Game.UI
 {
     using UnityEngine;
     using UnityEngine.EventSystems;
+    using Game.Unit;
 
     /// <summary>
     /// Picks the unit the player's tank aims at, either by tap or, when autotarget is on, by

@@ -1,4 +1,3 @@
-using Data.UnitsInfo;
 using Default.Utils;
 using System;
 using System.Collections.Generic;

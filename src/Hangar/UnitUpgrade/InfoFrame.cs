@@ -96,7 +96,7 @@ namespace Hangar.UnitUpgrade
 			if (!PlayerInfo.Money.Check(Data.UnitsInfo.GetLevel(unit.Level).Price))
 			{
 				SoundManager.PlayClick();
-				NotePopup.Show(upgradeButton.transform.position, new Vector3(-50, 100f, 0), NotePopup.Allow.RightTop, Localizator.s(Data.UnitsInfo.GetLevel(unit.Level).Price.Type == Data.PriceType.Soft ? "no_money" : "no_crystal"));
+				NotePopup.Show(upgradeButton.transform.position, new Vector3(-50, 100f, 0), NotePopup.Allow.RightTop, Localizator.s(Data.UnitsInfo.GetLevel(unit.Level).Price.Type == PlayerInfo.Money.Param.Money ? "no_money" : "no_crystal"));
 
 				return;
 			}

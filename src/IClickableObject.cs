@@ -1,0 +1,10 @@
+namespace Framework
+{
+    /// <summary>
+    /// An object that reacts to a tap.
+    /// </summary>
+    public interface IClickableObject
+    {
+        void OnClick();
+    }
+}

@@ -1,0 +1,164 @@
+using System.Linq;
+using Game.UI;
+using Game.Unit;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests;
+
+/// Respawn, cover and the mode rules, in a map scene of the start loaded in this process; the bots lose
+/// their AI after set-up so that only the test moves, hits and kills.
+[Collection("Engine")]
+public class BattleModesRuleTests
+{
+    static UnitObject Player => GameInfo.PlayerUnit;
+    static int Team => Player.UnitController.Team;
+    static UnitObject Enemy => GameInfo.Units.First(u => u.UnitController.Team != Team);
+
+    static void Battle(string scene)
+    {
+        System.Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", GameRun.NewDataDir());
+        EngineLoop.Reset();
+        Example.Scenes.Register();
+        SceneManager.LoadScene(scene);
+        EngineLoop.Run(0.1f);
+        foreach (var u in GameInfo.Units.Where(u => u != Player))
+        {
+            Object.Destroy(u.GetComponent<AI.TankDuelist2>());
+            u.UnitController.SetControl(null);
+        }
+        EngineLoop.Run(0.1f);
+    }
+
+    static string Text(Component root, string name) => root.transform.Find(name).GetComponent<Text>().text;
+
+    [Fact] // job 27
+    public void DestroyedUnitComesBackAtItsPointAfterTheRespawnDelay()
+    {
+        Battle("FirstLevel");
+        var spawn = Player.transform.position;
+        var p = Player.UnitController;
+        Player.transform.position = new Vector3(12, 0, 3);
+        p.Hit(p.Health + 1, Enemy.UnitController);
+        EngineLoop.Run(0.1f);
+        var message = Object.FindObjectOfType<DeathMessage>();
+        Assert.Contains(Enemy.UnitController.Name.ToUpper(), message.GetComponentInChildren<Text>().text);
+        Assert.Contains(Object.FindObjectsOfType<Explosion>(), e => (e.transform.position - new Vector3(12, 0, 3)).magnitude < 0.1f);
+
+        EngineLoop.Run(GameInfo.RespDelay - 0.3f);
+        Assert.False(p.IsAlive);
+        EngineLoop.Run(0.4f);
+        Assert.True(p.IsAlive && p.IsActive);
+        Assert.Equal(1f, p.HealthAmount);
+        Assert.True((Player.transform.position - spawn).magnitude < 0.1f);
+        EngineLoop.Run(1);
+        Assert.False(message.gameObject.activeSelf);
+    }
+
+    [Fact] // job 28
+    public void UnitInABushIsHiddenUntilItIsHitOrShootsOrAnEnemyComesClose()
+    {
+        Battle("FirstLevel");
+        var enemy = Enemy;
+        var bush = GameObject.Find("Bush0").transform.position;
+        enemy.transform.position = bush;
+        EngineLoop.Run(0.5f);
+        bool Seen() => VisibilityController.GetTeamVisible(Team).Contains(enemy);
+        bool Drawn() => enemy.GetComponentsInChildren<Renderer>().All(r => r.enabled);
+        Assert.False(Seen() || Drawn());
+
+        enemy.UnitController.Hit(1, Player.UnitController);
+        EngineLoop.Run(0.3f);
+        Assert.True(Seen() && Drawn());
+        EngineLoop.Run(3.2f);
+        Assert.False(Seen());
+
+        enemy.WeaponController.Shoot(Weapon.Purpose.Basic, Vector3.forward);
+        EngineLoop.Run(0.3f);
+        Assert.True(Seen());
+        EngineLoop.Run(enemy.GetWeapon(Weapon.Purpose.Basic).InvisibleDelay + 1);
+        Assert.False(Seen());
+
+        Player.transform.position = bush + new Vector3(3.5f, 0, 0);
+        EngineLoop.Run(0.3f);
+        Assert.True(Seen() && Drawn());
+    }
+
+    [Fact] // jobs 20, 29, 30
+    public void TeamKillsScoreAndTheRoundEndsOnTimeWithAWinAndItsCaseForMoreKills()
+    {
+        Battle("FirstLevel");
+        Enemy.UnitController.Hit(100000, Player.UnitController);
+        var counter = Object.FindObjectOfType<ScoreCounter>();
+        EngineLoop.Run(1);
+        Assert.Equal("1", Text(counter, "leftText"));
+        Assert.Equal("0", Text(counter, "rightText"));
+        Assert.Equal("2:29", Text(counter, "timeText"));
+
+        EngineLoop.Run(147);
+        Assert.Null(Object.FindObjectOfType<GameOverWindow>());
+        EngineLoop.Run(2);
+        var window = Object.FindObjectOfType<GameOverWindow>();
+        Assert.True(window.transform.Find("winTitle").gameObject.activeSelf);
+        Assert.False(window.transform.Find("loseTitle").gameObject.activeSelf);
+
+        window.Hangar();
+        EngineLoop.Run(0.5f);
+        var reward = Object.FindObjectOfType<BattleReward>();
+        reward.Click(); // skips the experience count-up
+        Assert.Equal("20", Text(reward, "winValue"));
+        reward.Click(); // shows the case won
+        Assert.True(reward.transform.Find("caseIcon").gameObject.activeSelf);
+    }
+
+    [Fact] // job 22
+    public void PointIsTakenAfterTheDisputeTimeAndWonAtTheHoldTimeOnceOvertimeEnds()
+    {
+        Battle("PointLevel");
+        var map = Object.FindObjectOfType<MapInfoPoint>();
+        var point = map.HoldPoint.transform.position;
+        Player.transform.position = point;
+        EngineLoop.Run(9.5f);
+        Assert.Equal(1, map.TeamsOnPoint[Team]);
+        Assert.Equal(-1, map.PointControlled);
+        EngineLoop.Run(1);
+        Assert.Equal(Team, map.PointControlled);
+
+        Enemy.transform.position = point + new Vector3(1, 0, 1);
+        EngineLoop.Run(30);
+        Assert.Equal(Team, map.PointControlled);
+        EngineLoop.Run(65);
+        Assert.Equal(90, map.TeamScore[Team]);
+        Assert.Equal(0, map.TeamScore[1 - Team]);
+        Assert.True(Object.FindObjectOfType<PointScoreCounter>().transform.Find("overtimeLabel").gameObject.activeSelf);
+        Assert.Null(Object.FindObjectOfType<GameOverWindow>());
+
+        Enemy.transform.position = point + new Vector3(20, 0, 0);
+        EngineLoop.Run(0.2f);
+        Assert.True(Object.FindObjectOfType<GameOverWindow>().transform.Find("winTitle").gameObject.activeSelf);
+    }
+
+    [Fact] // job 21
+    public void CarriedCrystalScoresForTheTeamAndDropsWhenItsCarrierDies()
+    {
+        Battle("CrystalsLevel");
+        var map = Object.FindObjectOfType<MapInfoCrystals>();
+        EngineLoop.Run(21.5f);
+        var crystal = map.Crystals.Single();
+        Player.transform.position = crystal.transform.position;
+        EngineLoop.Run(0.2f);
+        Assert.Empty(map.Crystals);
+        Assert.Equal(1, map.UnitsWithCrystals[Player.UnitController]);
+        Assert.Equal(1, map.TeamScore[Team]);
+        Assert.Equal("1", Player.UnitController.AdditionInfo.Value);
+
+        Player.UnitController.Hit(100000, Enemy.UnitController);
+        EngineLoop.Run(1.5f);
+        Assert.Equal(0, map.TeamScore[Team]);
+        Assert.Null(Player.UnitController.AdditionInfo);
+        Assert.True((map.Crystals.Single().transform.position - Player.transform.position).magnitude < 5);
+    }
+}

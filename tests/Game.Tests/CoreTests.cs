@@ -1,0 +1,133 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Data;
+using Dordevel;
+using PlayerInfo;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests;
+
+/// Rules of the boot, save, config and profile jobs, through the project's own code in this process.
+[Collection("Engine")]
+public class CoreTests
+{
+    static void NewEngine()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", GameRun.NewDataDir());
+        EngineLoop.Reset();
+    }
+
+    // SavePrefs reads the store only once per start; a restart is forgetting it.
+    static void RestartSavePrefs()
+    {
+        foreach (var name in new[] { "initialized", "data" })
+        {
+            var field = typeof(SavePrefs).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+            field.SetValue(null, field.FieldType == typeof(bool) ? (object)false : null);
+        }
+        SavePrefs.Init();
+    }
+
+    [Fact]
+    public void SaveKeepsEveryStoredTypeAcrossARestart()
+    {
+        NewEngine();
+        RestartSavePrefs();
+        SavePrefs.SetInt("PlayerInfo_unit_A_level", 3, true);
+        SavePrefs.SetFloat("volume", 0.5f);
+        SavePrefs.SetString("PlayerName", "IronFox12");
+        SavePrefs.Set("PlayerCases_Cases", new[] { "1|638000000000000000" }, true);
+        SavePrefs.Set("PlayerStatistics_values", new[] { 4, 7 });
+        var version = SavePrefs.Version;
+        SavePrefs.Save();
+        PlayerPrefs.Save();
+
+        EngineLoop.Reset(); // the stored file is read again
+        RestartSavePrefs();
+        Assert.Equal(3, SavePrefs.GetInt("PlayerInfo_unit_A_level", 0, true));
+        Assert.Equal(0.5f, SavePrefs.GetFloat("volume"));
+        Assert.Equal("IronFox12", SavePrefs.GetString("PlayerName"));
+        Assert.Equal(new[] { "1|638000000000000000" }, SavePrefs.Get("PlayerCases_Cases", new string[0], true));
+        Assert.Equal(new[] { 4, 7 }, SavePrefs.Get("PlayerStatistics_values", new int[0]));
+        Assert.Equal(version, SavePrefs.Version);
+    }
+
+    [Fact]
+    public void FailedSheetFetchesKeepTheAssetValuesAndEveryLoadFinishes()
+    {
+        NewEngine();
+        var weaponId = Resources.Load<WeaponList>("WeaponList").items[0].ID;
+        var unitName = UnitsInfo.Units[0].Name;
+        var damage = WeaponList.GetWeapon(weaponId).GetDamage(1);
+        var health = UnitsInfo.GetUnit(unitName).GetHealth(1);
+        var experience = UnitsInfo.GetLevel(3).Experience;
+
+        Environment.SetEnvironmentVariable("WEB_HOST_OVERRIDE", "http://127.0.0.1:9");
+        int done = 0;
+        WeaponList.LoadFromGD(() => done++);
+        UnitsInfo.LoadFromGD(() => done++);
+        CaseList.LoadFromGD(() => done++);
+        for (int i = 0; i < 500 && done < 3; i++)
+            EngineLoop.Frame(0.02f);
+        Environment.SetEnvironmentVariable("WEB_HOST_OVERRIDE", null);
+
+        Assert.Equal(3, done);
+        Assert.Equal(damage, WeaponList.GetWeapon(weaponId).GetDamage(1));
+        Assert.Equal(health, UnitsInfo.GetUnit(unitName).GetHealth(1));
+        Assert.Equal(experience, UnitsInfo.GetLevel(3).Experience);
+    }
+
+    [Fact]
+    public void ExperiencePastTheLevelTableStillRaisesTheLevel()
+    {
+        NewEngine();
+        SavePrefs.Init();
+        PlayerInfoInitializer.Init();
+        var infos = Resources.Load<PlayerLevelsList>("PlayerLevelsList").levelInfos;
+        int top = infos.Length + 1;
+        int step = infos[^1].ExpToLevel - infos[^2].ExpToLevel;
+        Assert.Equal(infos[^1].ExpToLevel, PlayerLevelsList.ExpToLevel(top));
+        Assert.Equal(infos[^1].ExpToLevel + 2 * step, PlayerLevelsList.ExpToLevel(top + 2));
+        Assert.Null(PlayerLevelsList.GetReward(top + 1));
+
+        Money.Add(Money.Param.Experience, PlayerLevelsList.ExpToLevel(top + 2) + step / 2 - Money.Get(Money.Param.Experience));
+        Assert.Equal(top + 2, PlayerLevel.Level);
+        Assert.Equal(0.5f, PlayerLevel.ExpAmountToLevelUp, 2);
+
+        using var units = System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "UnitsInfo.json")));
+        var levels = units.RootElement.GetProperty("levels").EnumerateArray().Select(l => l.GetProperty("experience").GetInt32()).ToArray();
+        Assert.Equal(levels[^1], UnitsInfo.GetLevel(levels.Length).Experience);
+        Assert.Equal(levels[^1] + 2 * (levels[^1] - levels[^2]), UnitsInfo.GetLevel(levels.Length + 2).Experience);
+    }
+
+    [Fact]
+    public void ACaseOpensOnlyWhenItsTimeIsUpAndCreditsItsLoot()
+    {
+        NewEngine();
+        SavePrefs.Init();
+        PlayerInfoInitializer.Init();
+        var @case = CaseList.GetCase(0);
+        var count = PlayerCases.CaseCount;
+        Assert.True(PlayerCases.AddCase(@case.ID));
+        var row = PlayerCases.GetCase(count);
+        Assert.Null(PlayerCases.OpenCase(row));
+
+        EngineLoop.Run(@case.TimeToOpen + 1, 0.5f);
+        var coins = Money.Get(Money.Param.Money);
+        var experience = Units.GetAllAvailable().ToDictionary(u => u.Name, u => u.VacantExperience);
+        var reward = PlayerCases.OpenCase(row);
+        Assert.NotNull(reward);
+        Assert.Equal(@case.Resourses.Length, reward.Money.Count);
+        foreach (var drop in @case.Resourses)
+        {
+            var got = reward.Money.Single(p => p.Type == drop.Type).Value;
+            Assert.InRange(got, drop.MinCount, drop.MaxCount);
+        }
+        Assert.Equal(coins + reward.Money.Where(p => p.Type == Money.Param.Money).Sum(p => p.Value), Money.Get(Money.Param.Money));
+        Assert.Equal(experience[reward.UnitName] + reward.Money.Single(p => p.Type == Money.Param.Experience).Value, Units.Get(reward.UnitName).VacantExperience);
+        Assert.Equal(count, PlayerCases.CaseCount);
+        Assert.Null(PlayerCases.OpenCase(row));
+    }
+}
