@@ -181,7 +181,7 @@ namespace Data
          {
             var str = handlerText.Split('\n');
 
-            var headerFields = str[0].Split('\t'); //Document Titles
+            var headerFields = str[0].Replace("\r", string.Empty).Split('\t'); //Document Titles
             int version;
             if (int.TryParse(headerFields[0], out version))
             {
@@ -224,8 +224,7 @@ namespace Data
                   }
 
                   // Columns are matched by header title, so column order does not matter; unknown
-                  // titles are ignored. Trailing carriage returns are not stripped here, unlike in
-                  // WeaponList.
+                  // titles are ignored.
                   switch (headerFields[j])
                   {
                      case "Health":

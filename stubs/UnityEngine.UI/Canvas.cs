@@ -16,9 +16,9 @@ namespace UnityEngine
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private bool m_BlocksRaycasts = true;
 
-        public float alpha { get { return m_Alpha; } set { m_Alpha = value; } }
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
+        public float alpha { get => m_Alpha; set => m_Alpha = value; }
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
     }
 
     // A RectTransform's world position is its screen pixel position; its screen rect is rect scaled by the lossy scale.

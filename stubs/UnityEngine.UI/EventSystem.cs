@@ -36,7 +36,7 @@ namespace UnityEngine.EventSystems
                 if (s_Current == null) s_Current = new GameObject("EventSystem").AddComponent<EventSystem>();
                 return s_Current;
             }
-            set { s_Current = value; }
+            set => s_Current = value;
         }
 
         private void OnEnable() { s_Current = this; }

@@ -9,8 +9,8 @@ namespace UnityEngine.UI
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
 
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+        public virtual Color color { get => m_Color; set => m_Color = value; }
+        public bool raycastTarget => m_RaycastTarget;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
@@ -19,15 +19,15 @@ namespace UnityEngine.UI
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
 
-        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 
     public class RawImage : Graphic
     {
         [SerializeField] private Texture m_Texture;
 
-        public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
+        public Texture texture { get => m_Texture; set => m_Texture = value; }
     }
 
     public class Text : Graphic
@@ -35,8 +35,8 @@ namespace UnityEngine.UI
         [SerializeField] private string m_Text = "";
         [SerializeField] private int m_FontSize = 14;
 
-        public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
+        public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
+        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
 
         // Plain metrics: a glyph is half the font size wide, a line 1.15 font sizes high.
         float LineWidth(string line) => line.Length * m_FontSize * 0.5f;

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_Interactable = true;
 
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
     }
 
     public class Button : Selectable
@@ -28,7 +28,7 @@ namespace UnityEngine.UI
         // As in Unity, a changed value raises onValueChanged.
         public bool isOn
         {
-            get { return m_IsOn; }
+            get => m_IsOn;
             set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
         }
     }
@@ -45,7 +45,7 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit => m_OnEndEdit ??= new SubmitEvent();
         public string text
         {
-            get { return m_Text; }
+            get => m_Text;
             set { value = value ?? ""; if (m_Text == value) return; m_Text = value; onValueChanged.Invoke(value); }
         }
     }

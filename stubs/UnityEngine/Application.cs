@@ -9,8 +9,6 @@ namespace UnityEngine
         /// <summary>Set by Quit(); the host ends its run when it sees it.</summary>
         public static bool quitRequested;
 
-        public static bool isPlaying => true;
-
         /// <summary>PERSISTENT_DATA_PATH from the environment, else a folder under the user's home.</summary>
         public static string persistentDataPath
         {

@@ -1,4 +1,6 @@
 // Stand-in for Unity's UnityEngine.AudioSource and AudioClip: settings and play state on simulated time, no sound.
+using System;
+
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -12,18 +14,18 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop, playOnAwake = true;
         public float volume = 1, spatialBlend, minDistance = 1, maxDistance = 500;
-        [System.NonSerialized] private bool playing;
-        [System.NonSerialized] private float startTime;
+        [NonSerialized] private bool m_Playing;
+        [NonSerialized] private float m_StartTime;
 
         // Playing lasts the clip's length of simulated (unscaled) time, or until Stop when looping; an inactive source is silent.
-        public bool isPlaying => playing && clip && isActiveAndEnabled && (loop || Time.unscaledTime - startTime < clip.length);
+        public bool isPlaying => m_Playing && clip && isActiveAndEnabled && (loop || Time.unscaledTime - m_StartTime < clip.length);
 
         public void Play()
         {
-            playing = clip && isActiveAndEnabled;
-            startTime = Time.unscaledTime;
+            m_Playing = clip && isActiveAndEnabled;
+            m_StartTime = Time.unscaledTime;
         }
 
-        public void Stop() => playing = false;
+        public void Stop() => m_Playing = false;
     }
 }

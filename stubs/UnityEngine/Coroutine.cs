@@ -12,7 +12,6 @@ namespace UnityEngine
         internal enum Wait { NextFrame, Seconds, FixedUpdate, EndOfFrame, Target }
 
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Root;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal Wait m_Wait;
@@ -23,7 +22,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Root = routine;
             m_Stack.Push(routine);
         }
 

@@ -6,12 +6,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine("Log: " + Format(message));
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + Format(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.WriteLine("Error: " + Format(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
 
         static string Format(object message) => message is null ? "Null" : message.ToString();
     }

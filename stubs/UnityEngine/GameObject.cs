@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.GameObject: components, active state, tags, layers, Find and messages.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -19,11 +18,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, SceneManager.s_Active) { }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
-
         /// <summary>A game object in the given scene; null scene: outside every scene (a prefab).</summary>
         internal GameObject(string name, SceneData scene)
         {
@@ -35,10 +29,8 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
         public Transform transform => m_Transform;
-        public Scene scene => new Scene(m_Scene);
         public int layer { get => m_Layer; set => m_Layer = value; }
         public string tag { get => m_Tag; set => m_Tag = value; }
-        public bool CompareTag(string tag) => m_Tag == tag;
         public bool activeSelf => m_ActiveSelf;
 
         public bool activeInHierarchy
@@ -115,7 +107,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                foreach (var req in new[] { r.m_Type0, r.m_Type1 })
                 {
                     if (req == null || req.IsAbstract) continue;
                     if (req == typeof(RectTransform)) EnsureRectTransform();
@@ -138,13 +130,6 @@ namespace UnityEngine
         {
             foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c;
             return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (var c in m_Components) if (c is T t) list.Add(t);
-            return list.ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

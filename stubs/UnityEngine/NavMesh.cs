@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.AI navigation: the whole ground plane y = 0 is one walkable NavMesh.
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+    public enum NavMeshPathStatus { PathComplete, PathInvalid = 2 }
 
     public struct NavMeshHit
     {

@@ -13,22 +13,22 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        private readonly UnityWebRequest request;
-        private float waitedAt = -1;
+        private readonly UnityWebRequest m_Request;
+        private float m_WaitedAt = -1;
 
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { this.request = request; }
+        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { m_Request = request; }
 
         // While the request is in flight simulated time runs no faster than real time: each frame waits up to its own length.
         public override bool isDone
         {
             get
             {
-                if (!request.isDone && waitedAt != Time.unscaledTime)
+                if (!m_Request.isDone && m_WaitedAt != Time.unscaledTime)
                 {
-                    waitedAt = Time.unscaledTime;
-                    request.Wait(Time.unscaledDeltaTime);
+                    m_WaitedAt = Time.unscaledTime;
+                    m_Request.Wait(Time.unscaledDeltaTime);
                 }
-                return request.isDone;
+                return m_Request.isDone;
             }
         }
 
@@ -37,17 +37,17 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
-        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
-        private readonly CancellationTokenSource cancel = new CancellationTokenSource();
-        private Task task;
+        private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+        private readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
+        private Task m_Task;
 
         public string url { get; }
         public Result result { get; private set; }
         public string error { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public bool isDone => task != null && task.IsCompleted;
+        public bool isDone => m_Task != null && m_Task.IsCompleted;
 
         public UnityWebRequest(string url) { this.url = url; }
 
@@ -55,11 +55,11 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            task = Task.Run(Fetch);
+            m_Task = Task.Run(Fetch);
             return new UnityWebRequestAsyncOperation(this);
         }
 
-        internal void Wait(float seconds) => ((IAsyncResult)task).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(Math.Max(0, seconds)));
+        internal void Wait(float seconds) => ((IAsyncResult)m_Task).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(Math.Max(0, seconds)));
 
         private async Task Fetch()
         {
@@ -68,7 +68,7 @@ namespace UnityEngine.Networking
                 var target = new Uri(url);
                 var host = Environment.GetEnvironmentVariable("WEB_HOST_OVERRIDE");
                 if (!string.IsNullOrEmpty(host)) target = new Uri(new Uri(host), target.PathAndQuery);
-                using (var response = await client.GetAsync(target, cancel.Token))
+                using (var response = await s_Client.GetAsync(target, m_Cancel.Token))
                 {
                     downloadHandler.text = await response.Content.ReadAsStringAsync();
                     if (response.IsSuccessStatusCode) result = Result.Success;
@@ -82,6 +82,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public void Dispose() => cancel.Cancel();
+        public void Dispose() => m_Cancel.Cancel();
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
             set { if (this is Component c && !(c.m_GameObject is null)) c.m_GameObject.m_Name = value; else m_Name = value; }
         }
 
-        public int GetInstanceID() => m_InstanceId;
-
         public static implicit operator bool(Object exists) => !(exists is null) && !exists.m_Destroyed;
 
         public static bool operator ==(Object x, Object y)

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+    public enum RigidbodyConstraints { FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
+    public enum RigidbodyInterpolation { None, Interpolate }
+    public enum CollisionDetectionMode { Discrete, ContinuousSpeculative = 3 }
 
     public class Rigidbody : Component
     {
@@ -16,14 +16,14 @@ namespace UnityEngine
         public CollisionDetectionMode collisionDetectionMode;
         public RigidbodyConstraints constraints;
         [NonSerialized] public Vector3 velocity;
-        [NonSerialized] private Quaternion? moveRotation;
+        [NonSerialized] private Quaternion? m_MoveRotation;
 
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public void MoveRotation(Quaternion rot) => moveRotation = rot;
+        public void MoveRotation(Quaternion rot) => m_MoveRotation = rot;
 
         internal void Step(float dt)
         {
-            if (moveRotation.HasValue) { transform.rotation = moveRotation.Value; moveRotation = null; }
+            if (m_MoveRotation.HasValue) { transform.rotation = m_MoveRotation.Value; m_MoveRotation = null; }
             if (isKinematic) return;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
@@ -38,8 +38,8 @@ namespace UnityEngine
         [SerializeField] private bool m_Enabled = true;
         public bool isTrigger;
         public Vector3 center;
-        private static int lastId;
-        internal readonly int id = ++lastId;
+        private static int s_LastId;
+        internal readonly int m_Id = ++s_LastId;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public Bounds bounds { get { MinMax(out var min, out var max); return new Bounds((min + max) * 0.5f, max - min); } }
@@ -178,7 +178,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        private static readonly Dictionary<(int, int), (Collider a, Collider b)> touching = new Dictionary<(int, int), (Collider, Collider)>();
+        private static readonly Dictionary<(int, int), (Collider a, Collider b)> s_Touching = new Dictionary<(int, int), (Collider, Collider)>();
 
         private static List<Collider> LiveColliders(int layerMask)
         {
@@ -238,15 +238,15 @@ namespace UnityEngine
                     Collider a = colliders[i], b = colliders[j];
                     if (!(a.isTrigger || b.isTrigger) || (bodies[i] == null && bodies[j] == null) || bodies[i] == bodies[j]
                         || Apart(boxes[i].min, boxes[i].max, boxes[j].min, boxes[j].max) || !a.Overlaps(b)) continue;
-                    var key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
+                    var key = a.m_Id < b.m_Id ? (a.m_Id, b.m_Id) : (b.m_Id, a.m_Id);
                     now[key] = (a, b);
-                    if (!touching.ContainsKey(key)) entered.Add((a, b));
+                    if (!s_Touching.ContainsKey(key)) entered.Add((a, b));
                 }
             var exited = new List<(Collider, Collider)>();
-            foreach (var pair in touching)
+            foreach (var pair in s_Touching)
                 if (!now.ContainsKey(pair.Key) && pair.Value.a.Live && pair.Value.b.Live) exited.Add(pair.Value);
-            touching.Clear();
-            foreach (var pair in now) touching.Add(pair.Key, pair.Value);
+            s_Touching.Clear();
+            foreach (var pair in now) s_Touching.Add(pair.Key, pair.Value);
 
             foreach (var (a, b) in entered) { Send(a, "OnTriggerEnter", b); Send(b, "OnTriggerEnter", a); }
             foreach (var (a, b) in exited) { Send(a, "OnTriggerExit", b); Send(b, "OnTriggerExit", a); }

@@ -20,13 +20,12 @@ namespace UnityEngine
                 if (File.Exists(FilePath))
                 {
                     using var doc = JsonDocument.Parse(File.ReadAllText(FilePath));
-                    // Each entry is {"type": "int"|"float"|"string", "value": ...}.
+                    // Each entry is {"type": "float"|"string", "value": ...}.
                     foreach (var p in doc.RootElement.EnumerateObject())
                     {
                         var v = p.Value.GetProperty("value");
                         switch (p.Value.GetProperty("type").GetString())
                         {
-                            case "int": s_Values[p.Name] = v.GetInt32(); break;
                             case "float": s_Values[p.Name] = v.GetSingle(); break;
                             default: s_Values[p.Name] = v.GetString(); break;
                         }
@@ -37,14 +36,11 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
         public static void DeleteAll() => Values.Clear();
 
-        public static void SetInt(string key, int value) => Values[key] = value;
         public static void SetFloat(string key, float value) => Values[key] = value;
         public static void SetString(string key, string value) => Values[key] = value ?? "";
 
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 
@@ -59,8 +55,7 @@ namespace UnityEngine
                 foreach (var kv in s_Values)
                 {
                     w.WriteStartObject(kv.Key);
-                    if (kv.Value is int i) { w.WriteString("type", "int"); w.WriteNumber("value", i); }
-                    else if (kv.Value is float f) { w.WriteString("type", "float"); w.WriteNumber("value", f); }
+                    if (kv.Value is float f) { w.WriteString("type", "float"); w.WriteNumber("value", f); }
                     else { w.WriteString("type", "string"); w.WriteString("value", (string)kv.Value); }
                     w.WriteEndObject();
                 }

@@ -13,12 +13,8 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        [SerializeField] private int m_Depth = 24;
-        public int depth { get => m_Depth; set => m_Depth = value; }
-
         public RenderTexture() { }
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; m_Depth = depth; }
-        public RenderTexture(RenderTexture textureToCopy) : this(textureToCopy.width, textureToCopy.height, textureToCopy.depth) { name = textureToCopy.name; }
+        public RenderTexture(RenderTexture textureToCopy) { width = textureToCopy.width; height = textureToCopy.height; name = textureToCopy.name; }
     }
 
     public class Sprite : Object { }
@@ -27,8 +23,8 @@ namespace UnityEngine
     {
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private Vector2 m_MainTextureOffset;
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        [NonSerialized] internal Renderer owner;
+        private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        [NonSerialized] internal Renderer m_Owner;
 
         public Material() { }
         public Material(Material source)
@@ -36,13 +32,12 @@ namespace UnityEngine
             name = source.name;
             m_Color = source.m_Color;
             m_MainTextureOffset = source.m_MainTextureOffset;
-            foreach (var pair in source.floats) floats[pair.Key] = pair.Value;
+            foreach (var pair in source.m_Floats) m_Floats[pair.Key] = pair.Value;
         }
 
         public Color color { get => m_Color; set => m_Color = value; }
         public Vector2 mainTextureOffset { get => m_MainTextureOffset; set => m_MainTextureOffset = value; }
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0;
+        public void SetFloat(string name, float value) => m_Floats[name] = value;
     }
 
     public class Renderer : Component
@@ -65,7 +60,7 @@ namespace UnityEngine
         private Material Own(int i)
         {
             var m = Slots()[i];
-            if (m.owner != this) m_Materials[i] = m = new Material(m) { name = m.name + " (Instance)", owner = this };
+            if (m.m_Owner != this) m_Materials[i] = m = new Material(m) { name = m.name + " (Instance)", m_Owner = this };
             return m;
         }
 

@@ -8,17 +8,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Serializer.ApplyDefaults(so);
-            return so;
-        }
-    }
+    public class ScriptableObject : Object { }
 
     /// <summary>
     /// Load&lt;T&gt;(path), cached per path. A ScriptableObject or other asset: Resources/&lt;path&gt;.json holds its serialized

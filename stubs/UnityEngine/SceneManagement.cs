@@ -5,14 +5,12 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     /// <summary>One loaded scene; objects created while its builder runs come alive when it ends.</summary>
     internal sealed class SceneData
     {
-        static int s_NextHandle;
         internal readonly string name;
-        internal readonly int handle = ++s_NextHandle;
         internal bool loaded;
         internal SceneData(string name, bool loaded) { this.name = name; this.loaded = loaded; }
     }
@@ -23,14 +21,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { m_Data = data; }
 
         public string name => m_Data?.name;
-        public int handle => m_Data?.handle ?? 0;
-        public bool isLoaded => m_Data != null && m_Data.loaded;
-        public bool IsValid() => m_Data != null;
-
-        public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
-        public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
-        public override bool Equals(object o) => o is Scene s && s.m_Data == m_Data;
-        public override int GetHashCode() => handle;
     }
 
     public static class SceneManager
@@ -55,8 +45,6 @@ namespace UnityEngine.SceneManagement
             s_Pending.Add((sceneName, null));
         }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
-
         /// <summary>Progress rises over a few frames (held at 0.9 until the load), then the scene loads at a frame start.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -65,8 +53,6 @@ namespace UnityEngine.SceneManagement
             s_Pending.Add((sceneName, op));
             return op;
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName);
 
         static bool Known(string sceneName)
         {

@@ -34,8 +34,8 @@ public class StartTests
         Assert.DoesNotContain("Tutorial_scene", second);
     }
 
-    [Fact] // job 2
-    public void ConfigSheetReplacesAssetValuesAndFailedSheetsKeepThem()
+    [Fact] // job 2 (a failed fetch: every other test boots with the sheets unreachable)
+    public void ConfigSheetsReplaceTheAssetValues()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -44,27 +44,26 @@ public class StartTests
         using var server = new HttpListener();
         server.Prefixes.Add($"http://127.0.0.1:{port}/");
         server.Start();
-        var asked = new List<string>();
         _ = Task.Run(() =>
         {
             while (server.IsListening)
             {
                 var ctx = server.GetContext();
-                lock (asked) asked.Add(ctx.Request.Url.PathAndQuery);
-                // The weapon and unit level sheets are served; the units sheet fails.
+                // Weapons, units (with a published sheet's CRLF line ends) and unit levels.
                 var q = ctx.Request.Url.Query;
                 var sheet = q.Contains("gid=1029475680") ? "Experience\tMoney\n100\t50\n250\t120\n777\t300\n"
+                    : q.Contains("gid=1977167146") ? "1\tMoveSpeed\r\nGuardian\t7\r\n"
                     : q.Contains("gid=736101548") ? "1\tRange\n0\t21\n" : null;
                 ctx.Response.StatusCode = sheet != null ? 200 : 404;
                 using (var w = new StreamWriter(ctx.Response.OutputStream)) w.Write(sheet ?? "");
             }
         });
-        var output = GameRun.Run("wait 3\nclick Data.UnitsInfo.GetLevel 3\nclick Data.WeaponList.GetWeapon 0",
+        var output = GameRun.Run("wait 3\nclick Data.UnitsInfo.GetLevel 3\nclick Data.WeaponList.GetWeapon 0\nclick Data.UnitsInfo.GetUnit Guardian",
             env: new Dictionary<string, string> { ["WEB_HOST_OVERRIDE"] = $"http://127.0.0.1:{port}" });
         Assert.Contains("Scene loaded: Tutorial_scene", output);
         Assert.Matches("Result: .*Experience=777.*Value=300", output);
         Assert.Matches("Result: .*Name=cannon,.* Range=21,", output);
-        lock (asked) Assert.True(asked.Count >= 3, string.Join("\n", asked));
+        Assert.Matches("Result: .*Name=Guardian,.* MoveSpeed=7\\b", output);
     }
 
     [Fact] // job 3
@@ -98,9 +97,16 @@ public class StartTests
     [Fact] // job 6
     public void LoadingScreenShowsWhileTheBattleLoadsAndHides()
     {
-        var output = GameRun.Run(ToHangar + "click Hangar.HangarScreen.Battle\nwait 0.04\nclick Default.LoadLevel.isActiveAndEnabled\n" +
+        const string shown = "wait 0.04\nclick Default.LoadLevel.isActiveAndEnabled\nclick Default.Utils.SlicedProgressBar.fillAmount\n";
+        // Into the battle, and at its end (150 s) back to the hangar; the reward window takes one tap, or two after a win.
+        var output = GameRun.Run(ToHangar + "click Hangar.HangarScreen.Battle\n" + shown + "wait 3\nclick Default.LoadLevel.isActiveAndEnabled\n" +
+                                 "wait 155\nclick Game.UI.GameOverWindow.Hangar\nwait 3\n" +
+                                 string.Concat(Enumerable.Repeat("click Game.UI.BattleReward.Click\n" + shown + "wait 1\n", 2)) +
                                  "wait 5\nclick Default.LoadLevel.isActiveAndEnabled");
-        InOrder(output, "Result: True", "Scene loaded: FirstLevel", "Amplitude: logEvent battle_started {load_time=", "map=map_polygon}");
+        InOrder(output, "Result: True", "Scene loaded: FirstLevel", "Amplitude: logEvent battle_started {load_time=", "map=map_polygon}",
+            "Error: no active Default.LoadLevel", "battle_over");
+        // Shown again on the way back, its bar part-filled, until the hangar is ready.
+        Assert.Matches("(?s)battle_over.*Result: True\\s+Result: 0\\.\\d.*Scene loaded: Menu_scene", output);
         Assert.EndsWith("Error: no active Default.LoadLevel", output.Trim());
     }
 
@@ -124,10 +130,12 @@ public class StartTests
     {
         var dir = GameRun.NewDataDir();
         var first = GameRun.Run(ToHangar + "click PlayerInfo.PlayerStatistics.Name\nclick PlayerInfo.PlayerStatistics.Get GameStart\n" +
-                                "click PlayerInfo.PlayerLevel.Level\nclick PlayerInfo.Money.Add Experience 100000\nclick PlayerInfo.PlayerLevel.Level", dir);
+                                "click PlayerInfo.PlayerLevel.Level\nclick PlayerInfo.Money.Add Experience 300\nclick PlayerInfo.PlayerLevel.Level", dir);
         var name = Regex.Match(first, "Result: (\\S+)").Groups[1].Value;
-        Assert.Matches("Result: 1\\s+Result: 1\\s+Result: ([2-9]|\\d\\d)", first);
-        Assert.Contains("Result: " + name, GameRun.Run("wait 3\nclick PlayerInfo.PlayerStatistics.Name", dir));
+        Assert.Matches("Result: 1\\s+Result: 1\\s+Result: 3\\s", first);
+        var next = GameRun.Run("wait 3\nclick PlayerInfo.PlayerStatistics.Name", dir);
+        Assert.Contains("Result: " + name, next);
+        Assert.Contains("setUserProperties {session=2, level=3, game_start=1,", next);
     }
 
     [Fact] // job 32
