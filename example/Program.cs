@@ -18,6 +18,7 @@ namespace Example
         {
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("Scene loaded: " + scene.name);
+            if (int.TryParse(Environment.GetEnvironmentVariable("RANDOM_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
             Scenes.Register();
             SceneManager.LoadScene(args.Length > 0 ? args[0] : Scenes.Boot);
             EngineLoop.Frame(Dt);
@@ -71,7 +72,7 @@ namespace Example
             const BindingFlags Any = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
             object owner = null;
             bool firstStatic = type.GetMember(chain[0], Any).All(m => m is MethodInfo mi ? mi.IsStatic
-                : m is FieldInfo fi ? fi.IsStatic : m is PropertyInfo pi && (pi.GetMethod ?? pi.SetMethod).IsStatic);
+                : m is FieldInfo fi ? fi.IsStatic : m is PropertyInfo pi && (pi.GetMethod ?? pi.SetMethod).IsStatic) && SerializedField(type, chain[0]) == null;
             if (!firstStatic)
             {
                 var found = (Array) typeof(UnityEngine.Object).GetMethods(BindingFlags.Public | BindingFlags.Static)
@@ -90,7 +91,7 @@ namespace Example
                     continue;
                 }
                 var methods = t.GetMethods(Any).Where(m => m.Name == chain[i]).ToArray();
-                var member = t.GetMember(chain[i], MemberTypes.Field | MemberTypes.Property, Any).FirstOrDefault();
+                var member = t.GetMember(chain[i], MemberTypes.Field | MemberTypes.Property, Any).FirstOrDefault() ?? SerializedField(t, chain[i]);
                 if (i < chain.Length - 1 || methods.Length == 0)
                 {
                     if (member == null) { Console.WriteLine("Error: unknown member " + chain[i] + " in " + target); return; }
@@ -163,6 +164,14 @@ namespace Example
                     catch (Exception) { }
                 }
             return v.GetType().Name + " {" + string.Join(", ", parts) + "}";
+        }
+
+        /// <summary>A non-public field the editor's inspector shows ([SerializeField]), from the type or a base type.</summary>
+        static FieldInfo SerializedField(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+                if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f && f.IsDefined(typeof(SerializeField), false)) return f;
+            return null;
         }
 
         static Type FindType(string name)

@@ -1,8 +1,9 @@
+using System;
 using UnityEngine;
 
 /// <summary>
-/// Base of the bars and windows: they show and hide through the ElementAnimator on their object
-/// when it has one, otherwise they are only switched on and off.
+/// Base of the bars, windows and screens: they show and hide through the ElementAnimator on their
+/// object when it has one, otherwise they are only switched on and off.
 /// </summary>
 public class AnimatorHolder : MonoBehaviour
 {
@@ -13,6 +14,7 @@ public class AnimatorHolder : MonoBehaviour
         animator = GetComponent<ElementAnimator>();
         if (animator != null)
         {
+            // The hide callback waits for the hide animation to finish.
             animator.Init(true);
         }
     }
@@ -40,14 +42,19 @@ public class AnimatorHolder : MonoBehaviour
 
     public virtual void Hide()
     {
+        Hide(null);
+    }
+
+    public virtual void Hide(Action onHideCallback)
+    {
+        // An object that is not on view has nothing to animate, so the callback runs at once.
         if (animator != null && gameObject.activeInHierarchy)
         {
-            animator.Hide();
+            animator.Hide(onHideCallback);
+            return;
         }
-        else
-        {
-            gameObject.SetActive(false);
-        }
+        gameObject.SetActive(false);
+        if (onHideCallback != null) onHideCallback();
     }
 
     public virtual void InstantHide()

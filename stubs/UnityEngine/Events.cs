@@ -17,7 +17,8 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) { if (call != null) m_Calls.Add(call); }
         protected void Remove(Delegate call) => m_Calls.RemoveAll(d => d.Equals(call));
-        protected Delegate[] Calls() => m_Calls.ToArray();
+        /// <summary>As Unity, a listener whose target object was destroyed is not called.</summary>
+        protected Delegate[] Calls() => m_Calls.FindAll(d => !(d.Target is Object o) || o != null).ToArray();
     }
 
     [Serializable]

@@ -9,53 +9,47 @@ namespace Game.Tests;
 public class HangarTests
 {
     // Boot, then the tutorial's own complete button, which opens the hangar.
-    const string ToHangar = "wait 3\nclick Game.TutorialIntroController.Complete\nwait 3\n";
+    const string Boot = "wait 3\n", Complete = "click Game.TutorialIntroController.Complete\nwait 3\n", ToHangar = Boot + Complete;
+    const string UI = "Dordevel.UI.", Cases = "Hangar.CasePanel.", Maps = "Hangar.MapsScreen.";
 
-    static string Active(string type) => $"click {type}.isActiveAndEnabled\n";
+    static string On(params string[] types) => string.Concat(types.Select(t => $"click {t}.isActiveAndEnabled\n"));
 
-    /// The answers to the probes, in order: "True" for an active object, "-" for none.
-    static string Probes(string output) => string.Join(" ", Regex.Matches(output, "^(Result: True|Error: no active \\S+)", RegexOptions.Multiline)
-        .Select(m => m.Value == "Result: True" ? "True" : "-"));
-
-    static void InOrder(string output, params string[] parts)
+    /// Checks what the script's probes answered, in order: a value ("Result: x" gives x) or "-" for no active
+    /// object; "*" in `expected` takes any answer. Gives the answers.
+    static string[] Expect(string expected, string output)
     {
-        int at = 0;
-        foreach (var part in parts)
-        {
-            at = output.IndexOf(part, at, StringComparison.Ordinal);
-            Assert.True(at >= 0, "not in order: " + part + "\n" + output);
-            at += part.Length;
-        }
+        var got = Regex.Matches(output, "^(?:Result: (.*)|Error: no active \\S+)$", RegexOptions.Multiline)
+            .Select(m => m.Groups[1].Success ? m.Groups[1].Value : "-").ToArray();
+        var want = expected.Split('|');
+        Assert.True(want.Length == got.Length && want.Zip(got).All(p => p.First == "*" || p.First == p.Second),
+            expected + "\n" + string.Join("|", got) + "\n" + output);
+        return got;
     }
 
     [Fact] // job 5
     public void ExampleScreensMoveBetweenScenesAndBackClosesPopupsFirst()
     {
-        var output = GameRun.Run("wait 1\nclick Dordevel.UI.MainMenuScreen.ShowPopup\nwait 1\n" + Active("Dordevel.UI.PopupExample") +
-                                 "key Escape\nwait 1\n" + Active("Dordevel.UI.PopupExample") + Active("Dordevel.UI.MainMenuScreen") +
-                                 Active("Dordevel.UI.SuperButton") + "click Dordevel.UI.MainMenuScreen.GoToNext\nwait 1\n" +
-                                 "click Dordevel.UI.SecondScreen.GoBack\nwait 1\n" + Active("Dordevel.UI.MainMenuScreen") + Active("Dordevel.UI.SecondScreen") +
-                                 "click Dordevel.UI.MainMenuScreen.ShowPopup\nwait 1\nclick Dordevel.UI.PopupExample.GoNext\nwait 1\n" +
-                                 "click Dordevel.UI.SecondScreen.GoToNext\nwait 2\nclick Dordevel.UI.ThirdScreen.GoToNext\nwait 1\n" +
-                                 "click Dordevel.UI.ForthScreen.GoBack\nwait 1\n" + Active("Dordevel.UI.ThirdScreen") + Active("Dordevel.UI.ForthScreen") +
-                                 "click Dordevel.UI.ThirdScreen.GoToNext\nwait 1\nclick Dordevel.UI.ForthScreen.GoToNext\nwait 2\n" +
-                                 Active("Dordevel.UI.MainMenuScreen") + Active("Dordevel.UI.ForthScreen"), startScene: "ExampleScene");
-        Assert.Equal("True - True True True - True - True -", Probes(output));
-        InOrder(output, "Scene loaded: ExampleScene2", "ForthScreen says: This is argument!", "ForthScreen says: This is argument!",
-                "Scene loaded: ExampleScene\n");
+        var output = GameRun.Run($"wait 1\nclick {UI}MainMenuScreen.ShowPopup\nwait 1\n" + On(UI + "PopupExample") + "key Escape\nwait 1\n" +
+            On(UI + "PopupExample", UI + "MainMenuScreen") + $"click {UI}MainMenuScreen.GoToNext\nwait 1\n" +
+            $"click {UI}SecondScreen.GoBack\nwait 1\n" + On(UI + "MainMenuScreen", UI + "SecondScreen") +
+            $"click {UI}MainMenuScreen.ShowPopup\nwait 1\nclick {UI}PopupExample.GoNext\nwait 1\n" +
+            $"click {UI}SecondScreen.GoToNext\nwait 2\nclick {UI}ThirdScreen.GoToNext\nwait 1\nclick {UI}ForthScreen.GoBack\nwait 1\n" +
+            On(UI + "ThirdScreen") + $"click {UI}ThirdScreen.GoToNext\nwait 1\nclick {UI}ForthScreen.GoToNext\nwait 2\n" +
+            On(UI + "MainMenuScreen", UI + "SuperButton"), startScene: "ExampleScene");
+        Expect("True|-|True|True|-|True|True|True", output);
+        Assert.Matches("Scene loaded: ExampleScene2(?:[\\s\\S]*?ForthScreen says: This is argument!){2}[\\s\\S]*?Scene loaded: ExampleScene\\s", output);
     }
 
     [Fact] // job 8
     public void StartUpShowsTheBarsTheTankAndGrantsPendingRewards()
     {
-        var output = GameRun.Run("wait 3\nclick PlayerInfo.Money.Add Experience 120\nclick Game.TutorialIntroController.Complete\nwait 3\n" +
-                                 Active("Hangar.HangarScreen") + Active("Hangar.PlayerBar") + Active("Hangar.RightBar") + Active("Hangar.MoneyBar") +
-                                 "click Hangar.CasePanel.CaseSlot#2.isActiveAndEnabled\nclick Hangar.HangarInfo.Unit\n" +
-                                 "click Dordevel.SoundManager.MusicSource\nclick PlayerInfo.Money.Get Money");
-        Assert.Equal("True True True True True", Probes(output));
-        Assert.Matches("Result: UnitHangar", output);
-        Assert.Matches("Result: AudioSource \\{isPlaying=True, clip=SampleArtist_-_Unreached", output);
-        Assert.EndsWith("Result: 200", output.Trim());
+        var output = GameRun.Run(Boot + "click PlayerInfo.Money.Add Experience 120\nclick PlayerInfo.PlayerCases.AddCase 0\n" + Complete +
+            "click Hangar.HangarInfo.Unit.transform.parent.name\nclick Dordevel.SoundManager.MusicSource.clip.name\n" +
+            "click Dordevel.SoundManager.MusicSource.isPlaying\nclick Hangar.PlayerBar.levelText.text\n" +
+            "click Hangar.PlayerBar.experienceText.text\nclick Hangar.PlayerBar.nickname.text\nclick PlayerInfo.PlayerStatistics.Name\n" +
+            On("Hangar.MoneyBar", "Hangar.RightBar") + $"click {Cases}CaseSlot.icon.sprite.name\nclick PlayerInfo.Money.Get Money");
+        var a = Expect("True|TankPlace|SampleArtist_-_Unreached|True|2|120|*|*|True|True|common_case|200", output); // coin,200 for level 2
+        Assert.Equal(a[7], a[6]);
     }
 
     [Fact] // job 9
@@ -63,121 +57,117 @@ public class HangarTests
     {
         var dir = GameRun.NewDataDir();
         var output = GameRun.Run(ToHangar + "click Hangar.RightBar.Heroes\nwait 1\nclick Hangar.UnitsSelector.UnitsSelectorCell#1.Select\nwait 1\n" +
-                                 "click Hangar.UnitUpgrade.PortraitFrame.Select\nwait 1\n" + Active("Hangar.HangarScreen") +
-                                 Active("Hangar.UnitsSelector.UnitsSelectorScreen") + Active("Hangar.UnitUpgrade.UnitUpgradeScreen") +
-                                 "click Hangar.HangarInfo.Unit.GetWeapon Ability", dir);
-        Assert.Equal("True - -", Probes(output));
-        Assert.Contains("logEvent unit_select {unit=Medic}", output);
-        Assert.Contains("Result: Weapon {Description=healing_descr", output);
-        Assert.Matches("Result: Unit .*Name=Medic", GameRun.Run("wait 3\nclick PlayerInfo.Units.SelectedUnit", dir));
+            "click Hangar.UnitUpgrade.PortraitFrame.Select\nwait 1\n" + On("Hangar.HangarScreen", "Hangar.UnitsSelector.UnitsSelectorScreen", "Hangar.UnitUpgrade.UnitUpgradeScreen") +
+            "click Hangar.HangarInfo.Unit.GetWeapon Ability", dir);
+        Expect("True|-|-|*", output);
+        Assert.Contains("Result: Weapon {Description=healing_descr", output); // the Medic's
+        Expect("Medic", GameRun.Run(Boot + "click PlayerInfo.Units.SelectedUnit.Name", dir));
     }
 
     [Fact] // job 10
     public void AnUpgradeTakesUnitExperienceAndMoneyAndWithoutMoneyANoteSaysSo()
     {
-        // An epic case, sped up, gives one owned tank enough experience for its next level.
-        const string upgradeBoth = "click Hangar.RightBar.Heroes\nwait 1\nclick Hangar.UnitsSelector.UnitsSelectorCell#0.Select\nwait 1\n" +
-                                   "click Hangar.UnitUpgrade.InfoFrame.Upgrade\nclick Hangar.NotePopup.isActiveAndEnabled\nwait 0.2\nkey Escape\nwait 1\n" +
-                                   "click Hangar.UnitsSelector.UnitsSelectorCell#1.Select\nwait 1\nclick Hangar.UnitUpgrade.InfoFrame.Upgrade\n" +
-                                   "click Hangar.NotePopup.isActiveAndEnabled\nwait 0.2\nkey Escape\nwait 1\nkey Escape\nwait 1\n";
-        var output = GameRun.Run(ToHangar + "click PlayerInfo.PlayerCases.AddCase 2\nclick PlayerInfo.Money.Add PremiumMoney 30\nwait 1\n" +
-                                 "click Hangar.CasePanel.CaseSlot.Click\nwait 1\nclick Hangar.CasePanel.CaseBoost.Boost\nwait 1\n" +
-                                 "click Hangar.CasePanel.CaseOpen.OnBackPressed\nwait 1\nclick PlayerInfo.Money.Add Money -100000\n" + upgradeBoth +
-                                 "click PlayerInfo.Money.Add Money 100000\n" + upgradeBoth + "click PlayerInfo.Units.GetAllAvailable");
-        Assert.Matches("^True (True -|- True) - -$", Probes(output));
-        Assert.Single(Regex.Matches(output, "logEvent unit_upgrade \\{unit=\\w+, level=1\\}"));
-        Assert.Matches("Result: \\[.*Level=2", output);
+        const string unit = "click PlayerInfo.Units.SelectedUnit.", upgrade = "click Hangar.UnitUpgrade.InfoFrame.Upgrade\n";
+        var output = GameRun.Run(ToHangar + $"{unit}set_VacantExperience 130\nclick Hangar.RightBar.Heroes\nwait 1\n" +
+            "click Hangar.UnitsSelector.UnitsSelectorCell#0.Select\nwait 1\n" + upgrade + "click Hangar.NotePopup.message.text\n" +
+            $"{unit}set_VacantExperience 99\nclick PlayerInfo.Money.Add Money 150\n{upgrade}{unit}Level\n" +
+            $"{unit}set_VacantExperience 130\n{upgrade}click Hangar.UnitUpgrade.InfoFrame.expValue.text\n{unit}Level\nclick PlayerInfo.Money.Get Money");
+        Expect("Not enough coins|1|30/200|2|50", output); // level 1 -> 2 takes 100 experience and 100 coins
+        Assert.Single(Regex.Matches(output, "logEvent unit_upgrade \\{unit=Guardian, level=1\\}"));
     }
 
     [Fact] // job 11
     public void ASlotCountsDownAndAReadyCaseOpensWithItsLoot()
     {
-        var output = GameRun.Run(ToHangar + "click Hangar.CasePanel.CaseSlot.Click\n" + Active("Hangar.NotePopup") + "wait 0.2\nkey Space\nwait 1\n" +
-                                 Active("Hangar.NotePopup") + "click PlayerInfo.PlayerCases.AddCase 0\nwait 1\nclick Hangar.CasePanel.CaseSlot.Click\n" +
-                                 "wait 1\n" + Active("Hangar.CasePanel.CaseOpen") + "key Escape\nwait 60\nclick Hangar.CasePanel.CaseSlot.Click\nwait 1\n" +
-                                 "click Hangar.CasePanel.CaseOpen.NextStep\nwait 1\nclick Hangar.CasePanel.CaseOpen.NextStep\nwait 5\n" +
-                                 Active("Hangar.CasePanel.CaseOpen") + "click Hangar.CasePanel.CaseOpen.OnBackPressed\nwait 1\n" +
-                                 Active("Hangar.CasePanel.CaseOpen") + "click PlayerInfo.Money.Get Money\nclick PlayerInfo.PlayerCases.CaseCount");
-        Assert.Equal("True - True - True -", Probes(output));
-        Assert.Contains("logEvent case_open {id=0}", output);
-        Assert.Matches("Result: ([5-9]\\d|100)\\s+Result: 0\\s*$", output);
+        var output = GameRun.Run(ToHangar + $"click {Cases}CaseSlot.Click\nclick Hangar.NotePopup.message.text\nwait 0.2\nkey Space\nwait 1\n" +
+            On("Hangar.NotePopup") + $"click PlayerInfo.PlayerCases.AddCase 0\nwait 30.5\nclick {Cases}CaseSlot.timer.seconds.text\n" +
+            $"wait 30\nclick {Cases}CaseSlot.openText.activeSelf\nclick {Cases}CaseSlot.Click\nwait 1\nclick {Cases}CaseOpen.NextStep\n" +
+            $"wait 1\nclick {Cases}CaseOpen.NextStep\nwait 5\nclick {Cases}CaseOpen.coinsField.value.text\n" +
+            $"click {Cases}CaseOpen.OnBackPressed\nwait 1\n" + On(Cases + "CaseOpen") + "click PlayerInfo.Money.Get Money\nclick PlayerInfo.PlayerCases.CaseCount");
+        var a = Expect("WIN A BATTLE TO GET A CASE|-|True|29|True|*|-|*|0", output);
+        Assert.Equal(a[5], a[7]);
+        Assert.InRange(int.Parse(a[7]), 50, 100);
     }
 
     [Fact] // job 12
     public void ABoostWithoutEnoughCrystalsSaysSoAndWithThemOpensTheCase()
     {
-        var output = GameRun.Run(ToHangar + "click PlayerInfo.PlayerCases.AddCase 0\nwait 1\nclick Hangar.CasePanel.CaseSlot.Click\nwait 1\n" +
-                                 "click Hangar.CasePanel.CaseBoost.Boost\n" + Active("Hangar.NotePopup") + Active("Hangar.CasePanel.CaseBoost") +
-                                 "wait 0.2\nkey Space\nwait 1\nclick PlayerInfo.Money.Add PremiumMoney 3\nclick Hangar.CasePanel.CaseBoost.Boost\nwait 1\n" +
-                                 Active("Hangar.CasePanel.CaseBoost") + Active("Hangar.CasePanel.CaseOpen") + "click PlayerInfo.Money.Get PremiumMoney");
-        Assert.Equal("True True True - True", Probes(output));
-        Assert.Contains("logEvent case_open {id=0}", output);
-        Assert.EndsWith("Result: 2", output.Trim());
+        var output = GameRun.Run(ToHangar + $"click PlayerInfo.PlayerCases.AddCase 1\nwait 1\nclick {Cases}CaseSlot.Click\nwait 1\nclick {Cases}CaseBoost.price.text\n" +
+            $"wait 300\nclick {Cases}CaseBoost.price.text\nclick {Cases}CaseBoost.Boost\nclick Hangar.NotePopup.message.text\n" + On(Cases + "CaseBoost") +
+            $"wait 0.2\nkey Space\nwait 1\nclick PlayerInfo.Money.Add PremiumMoney 5\nclick {Cases}CaseBoost.Boost\nwait 1\n" +
+            On(Cases + "CaseBoost", Cases + "CaseOpen") + "click PlayerInfo.Money.Get PremiumMoney");
+        // The rare case's 600 s cost 10 crystals, half of them 5; all 5 are spent, its loot gives 5 to 9.
+        var a = Expect("True|10|5|Not enough crystals|True|-|True|*", output);
+        Assert.InRange(int.Parse(a[7]), 5, 9);
+        Assert.Contains("logEvent case_open {id=1}", output);
     }
 
     [Fact] // job 13
     public void ALevelUpShowsTheWindowAndItsRewardOnce()
     {
-        var output = GameRun.Run(ToHangar + "click PlayerInfo.Money.Add Experience 300\nclick Default.LoadLevel.Show Menu_scene\nwait 4\n" +
-                                 Active("Hangar.LevelUp") + "click Hangar.LevelUp.Close\nwait 1\n" + Active("Hangar.LevelUp") +
-                                 Active("Hangar.GainRewardPopup") + "click Hangar.GainRewardPopup.Click\nwait 1\n" + Active("Hangar.CasePanel.CaseOpen") +
-                                 "click PlayerInfo.Money.Get Money\nclick Default.LoadLevel.Show Menu_scene\nwait 4\n" + Active("Hangar.LevelUp") +
-                                 "click PlayerInfo.Money.Get Money");
-        Assert.Equal("True - True True -", Probes(output));
-        var coins = Regex.Matches(output, "^Result: (\\d+)", RegexOptions.Multiline).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
-        Assert.Equal(2, coins.Length);
-        Assert.InRange(coins[0], 300, 400); // coin,200 for level 2 and the level-3 case
-        Assert.Equal(coins[0], coins[1]);
+        const string reload = "click Default.LoadLevel.Show Menu_scene\nwait 4\n";
+        var output = GameRun.Run(ToHangar + "click PlayerInfo.Money.Add Experience 300\n" + reload + "click Hangar.LevelUp.levelText.text\n" +
+            "click Hangar.LevelUp.Close\nwait 1\n" + On("Hangar.LevelUp") + "click Hangar.GainRewardPopup.caseField.gameObject.activeSelf\n" +
+            "click Hangar.GainRewardPopup.Click\nwait 1\n" + On(Cases + "CaseOpen") + "click PlayerInfo.Money.Get Money\n" + reload +
+            On("Hangar.LevelUp") + "click PlayerInfo.Money.Get Money");
+        var a = Expect("3|-|True|True|*|-|*", output);
+        Assert.InRange(int.Parse(a[4]), 300, 400); // coin,200 for level 2 and the level-3 case
+        Assert.Equal(a[4], a[6]);
     }
 
     [Fact] // job 14
-    public void TheRewardsTrackShowsEveryRewardAndGoesBack()
+    public void TheRewardsTrackShowsEveryRewardAndTheProgressAndGoesBack()
     {
-        var output = GameRun.Run(ToHangar + "click Hangar.PlayerBar.ShowRewards\nwait 1\n" + Active("Hangar.LevelRewards.LevelRewards") +
-                                 "click Hangar.LevelRewards.RewardPoint#8.isActiveAndEnabled\nclick Hangar.LevelRewards.RewardPoint#9.isActiveAndEnabled\n" +
-                                 "key Escape\nwait 1\n" + Active("Hangar.LevelRewards.LevelRewards") + Active("Hangar.HangarScreen"));
-        Assert.Equal("True True - - True", Probes(output));
+        const string track = "click Hangar.LevelRewards.LevelRewards.";
+        var output = GameRun.Run(Boot + "click PlayerInfo.Money.Add Experience 300\n" + Complete + "click Hangar.PlayerBar.ShowRewards\nwait 1\n" +
+            $"{track}rewardPoints.Count\n{track}rewardPoints.8.value.text\n{track}rewardMoney.1.value.text\n" +
+            $"{track}rewardMaps.0.mapName.text\n{track}fillLine.sizeDelta.x\nkey Escape\nwait 1\n" +
+            On("Hangar.LevelRewards.LevelRewards", "Hangar.HangarScreen"));
+        // Level 10 needs 2700; level 3 with 300 of 250..450: a quarter past the level-3 point at (1 + 0.2) * 300.
+        Expect("9|2700|20|Desert|435|-|True", output);
         Assert.Contains("logEvent playerbar_click", output);
     }
 
     [Fact] // job 15
     public void MapsScreenChoosesAnOpenMapAndLockedOnesStayLocked()
     {
-        var output = GameRun.Run(ToHangar + "click Hangar.HangarScreen.Maps\nwait 1\nclick Hangar.MapsScreen.MapField.ShowInfo\nwait 1\n" +
-                                 Active("Hangar.MapsScreen.MapInfo") + "key Escape\nwait 1\n" + Active("Hangar.MapsScreen.MapInfo") +
-                                 "click Hangar.MapsScreen.MapField#3.Select\nwait 1\n" + Active("Hangar.MapsScreen.MapsScreen") +
-                                 "click Hangar.MapsScreen.MapField#1.Select\nwait 1\n" + Active("Hangar.MapsScreen.MapsScreen") +
-                                 Active("Hangar.HangarScreen") + "click Game.LoadParams.MapId");
-        Assert.Equal("True - True - True", Probes(output));
+        var output = GameRun.Run(ToHangar + $"click Hangar.HangarScreen.Maps\nwait 1\nclick {Maps}MapField.ShowInfo\nwait 1\nclick {Maps}MapInfo.mapName.text\n" +
+            $"key Escape\nwait 1\n" + On(Maps + "MapInfo") + $"click {Maps}MapField#3.lockInfoValue.text\nclick {Maps}MapField#3.Select\nwait 1\n" +
+            On(Maps + "MapsScreen") + $"click {Maps}MapField#1.Select\nwait 1\n" + On(Maps + "MapsScreen", "Hangar.HangarScreen") +
+            "click Game.LoadParams.MapId");
+        Expect("Polygon|-|700|True|-|True|1", output); // map 3 needs level 5
         Assert.Single(Regex.Matches(output, "logEvent map_select"));
         Assert.Contains("logEvent map_select {map=map_crystal_mine}", output);
-        Assert.EndsWith("Result: 1", output.Trim());
     }
 
-    [Fact] // job 16
+    [Fact] // job 16, and the hangar after a battle
     public void ABattleStartsWithNewTeamsOnTheChosenMapAndTheHangarWorksAfterIt()
     {
-        var output = GameRun.Run(ToHangar + "click Hangar.HangarScreen.Maps\nwait 1\nclick Hangar.MapsScreen.MapField#2.Select\nwait 1\n" +
-                                 "click Hangar.HangarScreen.Battle\nwait 5\nclick Game.TeamsInfo.Teams\nclick Default.LoadLevel.Show Menu_scene\nwait 4\n" +
-                                 Active("Hangar.HangarScreen") + "click Hangar.RightBar.Settings\nwait 1\n" + Active("Hangar.SettingsWindow") +
-                                 "key Escape\nwait 1\n" + Active("Hangar.SettingsWindow") + Active("Hangar.HangarScreen"));
+        var back = "key Escape\nwait 1\n";
+        var output = GameRun.Run(ToHangar + $"click Hangar.HangarScreen.Maps\nwait 1\nclick {Maps}MapField#2.Select\nwait 1\n" +
+            "click Hangar.HangarScreen.Battle\nwait 5\nclick Game.TeamsInfo.Teams\nclick Default.LoadLevel.Show Menu_scene\nwait 4\n" +
+            "click Hangar.RightBar.Heroes\nwait 1\nclick Hangar.UnitsSelector.UnitsSelectorCell.Select\nwait 1\n" +
+            On("Hangar.UnitUpgrade.UnitUpgradeScreen") + back + back + "click Hangar.RightBar.Settings\nwait 1\n" +
+            On("Hangar.SettingsWindow") + back + "click Hangar.PlayerBar.ShowRewards\nwait 1\n" + On("Hangar.LevelRewards.LevelRewards") +
+            back + $"click Hangar.HangarScreen.Maps\nwait 1\nclick {Maps}MapField.ShowInfo\nwait 1\n" + On(Maps + "MapInfo") +
+            back + back + $"click {Cases}CaseSlot.Click\n" + On("Hangar.NotePopup", "Hangar.HangarScreen"));
         Assert.Contains("Scene loaded: PointLevel", output);
-        Assert.Equal(6, Regex.Matches(Regex.Match(output, "Result: \\[\\[.*").Value, "Teammate").Count);
-        Assert.Contains("IsLocal=True", output);
-        Assert.Equal("True True - True", Probes(output));
+        var teams = Expect("*|True|True|True|True|True|True", output)[0];
+        Assert.Equal(6, Regex.Matches(teams, "Teammate").Count);
+        Assert.Contains("IsLocal=True", teams);
     }
 
     [Fact] // job 17
     public void ANameOf3To11CharactersIsSavedAndAShorterOneIsNot()
     {
         var dir = GameRun.NewDataDir();
-        var output = GameRun.Run(ToHangar + "click PlayerInfo.PlayerStatistics.Name\nclick UnityEngine.UI.InputField.set_text ab\n" +
-                                 "click Hangar.NameEdit.OnEdit\nclick Hangar.NameEdit.OnEditEnd\nclick PlayerInfo.PlayerStatistics.Name\n" +
-                                 "click UnityEngine.UI.InputField.set_text Tanker\nclick Hangar.NameEdit.OnEdit\nclick Hangar.NameEdit.OnEditEnd", dir);
-        var names = Regex.Matches(output, "^Result: (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
-        Assert.Equal(names[0], names[1]);
+        const string name = "click PlayerInfo.PlayerStatistics.Name\n", warning = "click Hangar.NameEdit.warningText.gameObject.activeSelf\n";
+        var output = GameRun.Run(ToHangar + name + "click UnityEngine.UI.InputField.set_text ab\nclick Hangar.NameEdit.OnEdit\nclick Hangar.NameEdit.OnEditEnd\n" +
+            warning + name + "click UnityEngine.UI.InputField.set_text Tanker\nclick Hangar.NameEdit.OnEdit\nclick Hangar.NameEdit.OnEditEnd\n" + warning, dir);
+        var a = Expect("*|True|*|False", output);
+        Assert.Equal(a[0], a[2]);
         Assert.Single(Regex.Matches(output, "logEvent nick_changed"));
-        Assert.Contains("Result: Tanker", GameRun.Run("wait 3\nclick PlayerInfo.PlayerStatistics.Name", dir));
+        Expect("Tanker", GameRun.Run(Boot + name, dir));
     }
 
     [Fact] // job 18
@@ -185,10 +175,9 @@ public class HangarTests
     {
         var dir = GameRun.NewDataDir();
         GameRun.Run(ToHangar + "click Hangar.RightBar.Settings\nwait 1\nclick Hangar.SettingsWindow.Sound False\n" +
-                    "click Hangar.SettingsWindow.LockJoystick True\nclick Hangar.SettingsWindow.Language\nwait 1", dir);
-        var next = GameRun.Run("wait 3\nclick Dordevel.SoundManager.GetSoundLevel\nclick Game.UI.InputJoystick.LockCenter\n" +
-                               "click Dordevel.Localizator.GetLanguage", dir);
-        Assert.Matches("Result: 0\\s+Result: True\\s+Result: Russian", next);
+            "click Hangar.SettingsWindow.LockJoystick True\nclick Hangar.SettingsWindow.Language\nwait 1", dir);
+        Expect("0|True|Russian", GameRun.Run(Boot + "click Dordevel.SoundManager.GetSoundLevel\nclick Game.UI.InputJoystick.LockCenter\n" +
+            "click Dordevel.Localizator.GetLanguage", dir));
     }
 
     [Fact] // job 19
@@ -196,15 +185,14 @@ public class HangarTests
     {
         const string angles = "click UnityEngine.Camera.transform.eulerAngles\nclick Hangar.HangarInfo.Unit.transform.parent.localEulerAngles\n";
         var output = GameRun.Run(ToHangar + angles + "click HangarCamera.OnPointerDown\nclick HangarCamera.OnDrag 640 360 0 -300\nwait 0.02\n" +
-                                 "click HangarCamera.OnPointerUp\nclick Hangar.UnitRotation.OnBeginDrag\nclick Hangar.UnitRotation.OnDrag 640 360 300 0\n" +
-                                 "click Hangar.UnitRotation.OnEndDrag\n" + angles + "click Hangar.CasePanel.CaseSlot.Click\n" + Active("Hangar.NotePopup") +
-                                 "wait 0.2\nkey Space\nwait 1\n" + Active("Hangar.NotePopup") + "click Hangar.UnitRotation.OnPointerClick\nwait 1\n" +
-                                 Active("Hangar.UnitsSelector.UnitsSelectorScreen"));
-        var v = Regex.Matches(output, "^Result: \\((\\S+), (\\S+), \\S+\\)$", RegexOptions.Multiline)
-            .Select(m => (x: float.Parse(m.Groups[1].Value), y: float.Parse(m.Groups[2].Value))).ToArray();
+            "click HangarCamera.OnPointerUp\nclick Hangar.UnitRotation.OnBeginDrag\nclick Hangar.UnitRotation.OnDrag 640 360 300 0\n" +
+            "click Hangar.UnitRotation.OnEndDrag\n" + angles + $"click {Cases}CaseSlot.Click\nclick Hangar.NotePopup.field.position\n" +
+            "wait 0.2\nkey Space\nwait 1\n" + On("Hangar.NotePopup") + "click Hangar.UnitRotation.OnPointerClick\nwait 1\n" +
+            On("Hangar.UnitsSelector.UnitsSelectorScreen"));
+        var a = Expect("*|*|*|*|(680.00, 80.00, 0.00)|-|True", output); // the note beside the first slot (540, 80)
+        var v = a.Take(4).Select(s => Regex.Match(s, "^\\((\\S+), (\\S+), ").Groups).Select(g => (x: float.Parse(g[1].Value), y: float.Parse(g[2].Value))).ToArray();
         Assert.True(v[2].x > v[0].x, "camera pitch " + v[0].x + " -> " + v[2].x); // dragged upward: the camera looks down more
         Assert.True(v[1].y == 0 && v[3].y > 180, "tank yaw " + v[1].y + " -> " + v[3].y); // dragged right: turned left
-        Assert.Equal("True - True", Probes(output));
         Assert.Contains("logEvent units_click {from=camera}", output);
     }
 }

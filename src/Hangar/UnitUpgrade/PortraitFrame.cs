@@ -38,6 +38,8 @@ namespace Hangar.UnitUpgrade
         {
             this.onSelect = onSelect;
             chosen.SetActive(PlayerInfo.Units.SelectedUnit == unit);
+            // The previous preview goes back to the pool first, so a refresh after an upgrade does not hold two.
+            Hide();
             unitRenderer = UnitRendererController.Get(unit.Name);
             unitIcon.texture = unitRenderer.Texture;
             
