@@ -17,16 +17,11 @@ namespace UnityEngine
         static float s_FixedAccumulator;
         static bool s_InFrame, s_QuitPending;
 
-        /// <summary>Runs frames of dt seconds until the given simulated time has passed or the game quit.</summary>
+        /// <summary>Runs whole frames of dt seconds until the given simulated time has passed or the game quit.</summary>
         public static void Run(float seconds, float dt = 0.02f)
         {
-            float elapsed = 0;
-            while (elapsed < seconds - 1e-6f && !Application.quitRequested)
-            {
-                float step = Math.Min(dt, seconds - elapsed);
-                Frame(step);
-                elapsed += step;
-            }
+            int frames = (int)Math.Ceiling(seconds / dt - 1e-3);
+            for (int i = 0; i < frames && !Application.quitRequested; i++) Frame(dt);
         }
 
         /// <summary>One frame: scene loads, Start, FixedUpdate + physics steps, Update, coroutines, LateUpdate, tweens, end of frame, destroys.</summary>

@@ -79,14 +79,17 @@ public class HangarTests
     [Fact] // job 11
     public void ASlotCountsDownAndAReadyCaseOpensWithItsLoot()
     {
-        var output = GameRun.Run(ToHangar + $"click {Cases}CaseSlot.Click\nclick Hangar.NotePopup.message.text\nwait 0.2\nkey Space\nwait 1\n" +
+        // An empty slot shows its empty message, and neither the open label nor the timer.
+        const string empty = $"click {Cases}CaseSlot.emptyMessage.activeInHierarchy\nclick {Cases}CaseSlot.openText.activeInHierarchy\n" +
+            $"click {Cases}CaseSlot.timer.gameObject.activeInHierarchy\n";
+        var output = GameRun.Run(ToHangar + empty + $"click {Cases}CaseSlot.Click\nclick Hangar.NotePopup.message.text\nwait 0.2\nkey Space\nwait 1\n" +
             On("Hangar.NotePopup") + $"click PlayerInfo.PlayerCases.AddCase 0\nwait 30.5\nclick {Cases}CaseSlot.timer.seconds.text\n" +
-            $"wait 30\nclick {Cases}CaseSlot.openText.activeSelf\nclick {Cases}CaseSlot.Click\nwait 1\nclick {Cases}CaseOpen.NextStep\n" +
+            $"wait 30\nclick {Cases}CaseSlot.openText.activeInHierarchy\nclick {Cases}CaseSlot.Click\nwait 1\nclick {Cases}CaseOpen.NextStep\n" +
             $"wait 1\nclick {Cases}CaseOpen.NextStep\nwait 5\nclick {Cases}CaseOpen.coinsField.value.text\n" +
-            $"click {Cases}CaseOpen.OnBackPressed\nwait 1\n" + On(Cases + "CaseOpen") + "click PlayerInfo.Money.Get Money\nclick PlayerInfo.PlayerCases.CaseCount");
-        var a = Expect("WIN A BATTLE TO GET A CASE|-|True|29|True|*|-|*|0", output);
-        Assert.Equal(a[5], a[7]);
-        Assert.InRange(int.Parse(a[7]), 50, 100);
+            $"click {Cases}CaseOpen.OnBackPressed\nwait 1\n" + On(Cases + "CaseOpen") + "click PlayerInfo.Money.Get Money\nclick PlayerInfo.PlayerCases.CaseCount\n" + empty);
+        var a = Expect("True|False|False|WIN A BATTLE TO GET A CASE|-|True|29|True|*|-|*|0|True|False|False", output);
+        Assert.Equal(a[8], a[10]);
+        Assert.InRange(int.Parse(a[10]), 50, 100);
     }
 
     [Fact] // job 12
@@ -174,25 +177,31 @@ public class HangarTests
     public void SettingsSwitchAndStaySwitched()
     {
         var dir = GameRun.NewDataDir();
-        GameRun.Run(ToHangar + "click Hangar.RightBar.Settings\nwait 1\nclick Hangar.SettingsWindow.Sound False\n" +
-            "click Hangar.SettingsWindow.LockJoystick True\nclick Hangar.SettingsWindow.Language\nwait 1", dir);
-        Expect("0|True|Russian", GameRun.Run(Boot + "click Dordevel.SoundManager.GetSoundLevel\nclick Game.UI.InputJoystick.LockCenter\n" +
-            "click Dordevel.Localizator.GetLanguage", dir));
+        const string settings = "click Hangar.RightBar.Settings\nwait 1\n", window = "click Hangar.SettingsWindow.";
+        const string read = window + "soundText.text\n" + window + "musicText.text\n" + window + "lockJoystickText.text\n" +
+            "click Dordevel.SoundManager.GetSoundLevel\nclick Dordevel.SoundManager.GetMusicLevel\nclick Game.UI.InputJoystick.LockCenter\n";
+        // A tap on a toggle sets its isOn; its saved listener calls the window's handler.
+        Expect("OFF|ON|ON|0|1|True", GameRun.Run(ToHangar + settings + window + "sound.set_isOn False\n" + window + "lockJoystick.set_isOn True\n" +
+            read + window + "music.set_isOn False\n" + window + "Language\nwait 1", dir));
+        Expect("ВЫКЛ|ВЫКЛ|ВКЛ|0|0|True|Russian", GameRun.Run(Boot + settings + read + "click Dordevel.Localizator.GetLanguage", dir));
     }
 
     [Fact] // job 19
     public void DragsTurnTheCameraAndTheTankAndTapsOpenTheSelectorAndNotes()
     {
-        const string angles = "click UnityEngine.Camera.transform.eulerAngles\nclick Hangar.HangarInfo.Unit.transform.parent.localEulerAngles\n";
-        var output = GameRun.Run(ToHangar + angles + "click HangarCamera.OnPointerDown\nclick HangarCamera.OnDrag 640 360 0 -300\nwait 0.02\n" +
-            "click HangarCamera.OnPointerUp\nclick Hangar.UnitRotation.OnBeginDrag\nclick Hangar.UnitRotation.OnDrag 640 360 300 0\n" +
-            "click Hangar.UnitRotation.OnEndDrag\n" + angles + $"click {Cases}CaseSlot.Click\nclick Hangar.NotePopup.field.position\n" +
+        const string camera = "click UnityEngine.Camera.transform.eulerAngles\n", tank = "click Hangar.HangarInfo.Unit.transform.parent.localEulerAngles\n";
+        var output = GameRun.Run(ToHangar + camera + tank + "click HangarCamera.OnPointerDown\nclick HangarCamera.OnDrag 640 360 0 -300\nwait 0.02\n" +
+            camera + "click HangarCamera.OnDrag 640 360 0 300\nwait 0.02\nclick HangarCamera.OnPointerUp\nwait 0.02\n" + camera + "wait 1\n" + camera +
+            "click Hangar.UnitRotation.OnBeginDrag\nclick Hangar.UnitRotation.OnDrag 640 360 300 0\n" +
+            "click Hangar.UnitRotation.OnEndDrag\n" + tank + $"click {Cases}CaseSlot.Click\nclick Hangar.NotePopup.field.position\n" +
             "wait 0.2\nkey Space\nwait 1\n" + On("Hangar.NotePopup") + "click Hangar.UnitRotation.OnPointerClick\nwait 1\n" +
             On("Hangar.UnitsSelector.UnitsSelectorScreen"));
-        var a = Expect("*|*|*|*|(680.00, 80.00, 0.00)|-|True", output); // the note beside the first slot (540, 80)
-        var v = a.Take(4).Select(s => Regex.Match(s, "^\\((\\S+), (\\S+), ").Groups).Select(g => (x: float.Parse(g[1].Value), y: float.Parse(g[2].Value))).ToArray();
+        var a = Expect("*|*|*|*|*|*|(680.00, 80.00, 0.00)|-|True", output); // the note beside the first slot (540, 80)
+        var v = a.Take(6).Select(s => Regex.Match(s, "^\\((\\S+), (\\S+), (\\S+)\\)").Groups).Select(g => (x: float.Parse(g[1].Value), y: float.Parse(g[2].Value), z: float.Parse(g[3].Value))).ToArray();
         Assert.True(v[2].x > v[0].x, "camera pitch " + v[0].x + " -> " + v[2].x); // dragged upward: the camera looks down more
-        Assert.True(v[1].y == 0 && v[3].y > 180, "tank yaw " + v[1].y + " -> " + v[3].y); // dragged right: turned left
+        // The drags only pitched: in the second after the release the camera keeps upright and yaws no more than its idle spin.
+        Assert.True(v[3..5].All(c => c.z == 0 && Math.Abs(c.y - v[0].y) < 3), "camera " + a[0] + " -> " + a[3] + " -> " + a[4]);
+        Assert.True(v[1].y == 0 && v[5].y > 180, "tank yaw " + v[1].y + " -> " + v[5].y); // dragged right: turned left
         Assert.Contains("logEvent units_click {from=camera}", output);
     }
 }
