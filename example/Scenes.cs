@@ -14,7 +14,7 @@ namespace Example
             foreach (var name in new[] { Boot, "Tutorial_scene", "Menu_scene", "ExampleScene", "ExampleScene2" })
                 Register(name, name);
             // One scene per map of the map list, laid out for its mode.
-            for (int id = 0; Data.MapList.GetMap(id) is var map && map != null; id++)
+            foreach (var map in Resources.Load<Data.MapList>("MapList").maps)
                 Register(map.Scene, map.Type.ToString());
         }
 

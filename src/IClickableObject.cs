@@ -5,6 +5,5 @@ namespace Framework
     /// </summary>
     public interface IClickableObject
     {
-        void OnClick();
     }
 }

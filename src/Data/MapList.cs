@@ -44,13 +44,10 @@ namespace Data
             }
         }
 
-        /// <summary>
-        /// Null for an id with no map.
-        /// </summary>
         public static Map GetMap(int id)
         {
             Init();
-            return id >= 0 && id < instance.maps.Length ? instance.maps[id] : null;
+            return instance.maps[id];
         }
 
         public static Sprite GetMapTypeIcon(MapType type)

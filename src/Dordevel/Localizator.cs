@@ -17,9 +17,6 @@ namespace Dordevel
 
         public static string s(this string key, SystemLanguage language = SystemLanguage.Unknown)
         {
-            if (key == null)
-                return string.Empty;
-
             Init();
             if (language == SystemLanguage.Unknown)
                 language = GetLanguage();

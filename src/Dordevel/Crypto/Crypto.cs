@@ -16,13 +16,12 @@ namespace Dordevel.Crypto
 
         private enum Tag : byte
         {
-            Null, Int, Long, Float, Double, Bool, String, Bytes, Array, Dictionary
+            Null, Int, Long, Float, String, Bytes, Array, Dictionary
         }
 
         private static readonly Dictionary<Tag, Type> arrayTypes = new Dictionary<Tag, Type>
         {
-            {Tag.Int, typeof(int)}, {Tag.Long, typeof(long)}, {Tag.Float, typeof(float)}, {Tag.Double, typeof(double)},
-            {Tag.Bool, typeof(bool)}, {Tag.String, typeof(string)}
+            {Tag.Int, typeof(int)}, {Tag.Float, typeof(float)}, {Tag.String, typeof(string)}
         };
 
         public static string SHA256(string value)
@@ -96,8 +95,6 @@ namespace Dordevel.Crypto
                 case int v: writer.Write((byte) Tag.Int); writer.Write(v); break;
                 case long v: writer.Write((byte) Tag.Long); writer.Write(v); break;
                 case float v: writer.Write((byte) Tag.Float); writer.Write(v); break;
-                case double v: writer.Write((byte) Tag.Double); writer.Write(v); break;
-                case bool v: writer.Write((byte) Tag.Bool); writer.Write(v); break;
                 case string v: writer.Write((byte) Tag.String); writer.Write(v); break;
                 case byte[] v:
                     writer.Write((byte) Tag.Bytes);
@@ -147,12 +144,10 @@ namespace Dordevel.Crypto
                 case Tag.Int: return reader.ReadInt32();
                 case Tag.Long: return reader.ReadInt64();
                 case Tag.Float: return reader.ReadSingle();
-                case Tag.Double: return reader.ReadDouble();
-                case Tag.Bool: return reader.ReadBoolean();
                 case Tag.String: return reader.ReadString();
-                case Tag.Bytes: return reader.ReadBytes(ReadCount(reader));
+                case Tag.Bytes: return reader.ReadBytes(reader.ReadInt32());
                 case Tag.Dictionary:
-                    var count = ReadCount(reader);
+                    var count = reader.ReadInt32();
                     var dictionary = new Dictionary<string, object>(count);
                     for (int i = 0; i < count; i++)
                     {
@@ -162,7 +157,7 @@ namespace Dordevel.Crypto
                     return dictionary;
                 case Tag.Array:
                     var elementType = arrayTypes[(Tag) reader.ReadByte()];
-                    var array = Array.CreateInstance(elementType, ReadCount(reader));
+                    var array = Array.CreateInstance(elementType, reader.ReadInt32());
                     for (int i = 0; i < array.Length; i++)
                     {
                         array.SetValue(Read(reader), i);
@@ -171,18 +166,6 @@ namespace Dordevel.Crypto
                 default:
                     throw new InvalidDataException("Unknown tag " + tag);
             }
-        }
-
-        /// <summary>
-        /// A count can't be larger than the bytes left, so damaged data fails here instead of
-        /// allocating a huge block.
-        /// </summary>
-        private static int ReadCount(BinaryReader reader)
-        {
-            var count = reader.ReadInt32();
-            if (count < 0 || count > reader.BaseStream.Length - reader.BaseStream.Position)
-                throw new InvalidDataException("Bad length " + count);
-            return count;
         }
     }
 }
