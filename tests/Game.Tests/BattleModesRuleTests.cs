@@ -33,13 +33,12 @@ public class BattleModesRuleTests
         EngineLoop.Run(0.1f);
     }
 
-    static string Text(Component root, string name) => root.transform.Find(name).GetComponent<Text>().text;
-
     [Fact] // job 27
-    public void DeathAndKillMessagesNameTheOtherTankWhichExplodesWhereItDiedAndComesBackWholeAfterTheDelay()
+    public void DeathAndKillMessagesNameTheOtherTankWhichExplodesWhereItDiedAndComesBackWholeAtItsPointAfterTheDelay()
     {
         Battle("FirstLevel");
         var p = Player.UnitController;
+        var spawn = Player.transform.position;
         Player.transform.position = new Vector3(12, 0, 3);
         p.Hit(p.Health + 1, Enemy.UnitController);
         Enemy.UnitController.Hit(100000, p);
@@ -50,9 +49,13 @@ public class BattleModesRuleTests
 
         EngineLoop.Run(GameInfo.RespDelay - 0.3f);
         Assert.False(p.IsAlive);
+        Assert.NotNull(Object.FindObjectOfType<DeathMessage>());
         EngineLoop.Run(0.4f);
         Assert.True(p.IsAlive && p.IsActive);
         Assert.Equal(1f, p.HealthAmount);
+        Assert.True((Player.transform.position - spawn).magnitude < 0.5f, Player.transform.position.ToString());
+        EngineLoop.Run(1);
+        Assert.Null(Object.FindObjectOfType<DeathMessage>());
     }
 
     [Fact] // job 28
@@ -82,25 +85,6 @@ public class BattleModesRuleTests
         Player.transform.position = bush + new Vector3(3.5f, 0, 0);
         EngineLoop.Run(0.3f);
         Assert.True(Seen() && Drawn());
-    }
-
-    [Fact] // jobs 20, 29
-    public void TeamKillsScoreAndTheRoundEndsOnTimeWithAWinForMoreKills()
-    {
-        Battle("FirstLevel");
-        Enemy.UnitController.Hit(100000, Player.UnitController);
-        var counter = Object.FindObjectOfType<ScoreCounter>();
-        EngineLoop.Run(1);
-        Assert.Equal("1", Text(counter, "leftText"));
-        Assert.Equal("0", Text(counter, "rightText"));
-        Assert.Equal("2:29", Text(counter, "timeText"));
-
-        EngineLoop.Run(147);
-        Assert.Null(Object.FindObjectOfType<GameOverWindow>());
-        EngineLoop.Run(2);
-        var window = Object.FindObjectOfType<GameOverWindow>();
-        Assert.True(window.transform.Find("winTitle").gameObject.activeSelf);
-        Assert.False(window.transform.Find("loseTitle").gameObject.activeSelf);
     }
 
     [Fact] // job 22

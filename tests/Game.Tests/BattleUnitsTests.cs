@@ -39,37 +39,30 @@ public class BattleUnitsTests
         Assert.True(Numbers(r[2]).Sum() > 0 && Numbers(r[3]).Sum() > 0 && Numbers(r[4]).Sum() > 0, string.Join("\n", r));
     }
 
-    [Fact] // jobs 24, 28
-    public void AxesAndJoystickMoveTheTankABushHidesItUntilItFiresADragAimsAndTheNearestEnemyIsTargeted()
+    [Fact] // job 24
+    public void AxesAndJoystickMoveTheTankATapFiresADragAimsAndTheNearestEnemyIsTargeted()
     {
         var pos = "click Game.GameInfo.PlayerUnit.transform.position\n";
         var target = "click Game.GameInfo.PlayerUnit.WeaponController.Target.name\n";
-        var seen = "click Game.GameInfo.PlayerUnit.UnitController.IsVisible\nclick Game.VisibilityController.GetTeamVisible 0\n" +
-                   "click Game.VisibilityController.GetTeamVisible 1\n";
-        // 2.6 s up from the spawn point toward the map centre ends in the bush on that line.
+        // 2.6 s up from the spawn point toward the map centre.
         var output = GameRun.Run(ToBattle + "wait 0.3\n" + pos + "axis Vertical 1\nwait 2.6\naxis Vertical 0\n" + pos +
-            "click Game.GameInfo.PlayerUnit.UnitController.HideCollider.name\n" + seen + Tap(Basic) + "wait 0.3\n" + seen +
+            Tap(Basic) + "wait 0.3\n" +
             "click Game.UI.InputMove.OnPointerDown 200 200\nclick Game.UI.InputMove.OnDrag 300 200 100 0\nwait 1\nclick Game.UI.InputMove.OnPointerUp 300 200\n" + pos +
             "click Game.UI.InputWeapon.OnPointerDown" + Basic + "wait 0.2\nclick Game.UI.InputWeapon.OnDrag 900 130 -260 0\nwait 0.5\n" +
             "click Game.GameInfo.PlayerUnit.WeaponController.AimDirection\nclick Game.UI.AimArea.transform.forward\nclick Game.UI.InputWeapon.OnPointerUp 900 130\n" +
             Stats + "click Game.TeamsInfo.Teams\n" + Repeat(8, "wait 3\n" + target), env: Seed);
         var r = Results(output);
-        Assert.True(r.Length == 24, output);
-        float[] p0 = Numbers(r[0]), p1 = Numbers(r[1]), p2 = Numbers(r[9]), aim = Numbers(r[10]), arc = Numbers(r[11]);
+        Assert.True(r.Length == 17, output);
+        float[] p0 = Numbers(r[0]), p1 = Numbers(r[1]), p2 = Numbers(r[2]), aim = Numbers(r[3]), arc = Numbers(r[4]);
         // Up on the axis drives toward the map centre, right on the stick sideways; the drag aims sideways.
         Assert.True(Math.Abs(p0[2]) - Math.Abs(p1[2]) > 5, r[0] + " " + r[1]);
-        Assert.True(Math.Abs(p2[0] - p1[0]) > 2, r[1] + " " + r[9]);
-        Assert.True(Math.Abs(aim[0]) > 2 * Math.Abs(aim[2]), r[10]);
-        Assert.True(aim[0] * arc[0] + aim[2] * arc[2] > 0.99f * Math.Sqrt(aim[0] * aim[0] + aim[2] * aim[2]), r[10] + " " + r[11]);
-        Assert.Equal(2, Player(r, 12, r[14]));
-        // Job 28: in the bush the enemies do not see the tank; its shot shows it to them.
-        Assert.StartsWith("Bush", r[2]);
-        Assert.Equal(new[] { "False", "True" }, new[] { r[3], r[6] });
-        Assert.DoesNotContain(r[12], Items(r[4]).Concat(Items(r[5])));
-        Assert.Contains(r[12], Items(r[7]).Concat(Items(r[8])));
+        Assert.True(Math.Abs(p2[0] - p1[0]) > 2, r[1] + " " + r[2]);
+        Assert.True(Math.Abs(aim[0]) > 2 * Math.Abs(aim[2]), r[3]);
+        Assert.True(aim[0] * arc[0] + aim[2] * arc[2] > 0.99f * Math.Sqrt(aim[0] * aim[0] + aim[2] * aim[2]), r[3] + " " + r[4]);
+        Assert.Equal(2, Player(r, 5, r[7])); // the tap's shot and the aimed one
         // Every target picked is a unit of the other team.
-        var enemies = Regex.Split(r[15], "\\], \\[").First(team => !team.Contains("Name=" + r[12] + ","));
-        var targets = r.Skip(16).Where(t => t != null).ToArray();
+        var enemies = Regex.Split(r[8], "\\], \\[").First(team => !team.Contains("Name=" + r[5] + ","));
+        var targets = r.Skip(9).Where(t => t != null).ToArray();
         Assert.NotEmpty(targets);
         Assert.All(targets, t => Assert.Contains("Name=" + t + ",", enemies));
     }

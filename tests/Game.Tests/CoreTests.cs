@@ -101,33 +101,4 @@ public class CoreTests
         Assert.Equal(levels[^1], UnitsInfo.GetLevel(levels.Length).Experience);
         Assert.Equal(levels[^1] + 2 * (levels[^1] - levels[^2]), UnitsInfo.GetLevel(levels.Length + 2).Experience);
     }
-
-    [Fact]
-    public void ACaseOpensOnlyWhenItsTimeIsUpAndCreditsItsLoot()
-    {
-        NewEngine();
-        SavePrefs.Init();
-        PlayerInfoInitializer.Init();
-        var @case = CaseList.GetCase(0);
-        var count = PlayerCases.CaseCount;
-        Assert.True(PlayerCases.AddCase(@case.ID));
-        var row = PlayerCases.GetCase(count);
-        Assert.Null(PlayerCases.OpenCase(row));
-
-        EngineLoop.Run(@case.TimeToOpen + 1, 0.5f);
-        var coins = Money.Get(Money.Param.Money);
-        var experience = Units.GetAllAvailable().ToDictionary(u => u.Name, u => u.VacantExperience);
-        var reward = PlayerCases.OpenCase(row);
-        Assert.NotNull(reward);
-        Assert.Equal(@case.Resourses.Length, reward.Money.Count);
-        foreach (var drop in @case.Resourses)
-        {
-            var got = reward.Money.Single(p => p.Type == drop.Type).Value;
-            Assert.InRange(got, drop.MinCount, drop.MaxCount);
-        }
-        Assert.Equal(coins + reward.Money.Where(p => p.Type == Money.Param.Money).Sum(p => p.Value), Money.Get(Money.Param.Money));
-        Assert.Equal(experience[reward.UnitName] + reward.Money.Single(p => p.Type == Money.Param.Experience).Value, Units.Get(reward.UnitName).VacantExperience);
-        Assert.Equal(count, PlayerCases.CaseCount);
-        Assert.Null(PlayerCases.OpenCase(row));
-    }
 }

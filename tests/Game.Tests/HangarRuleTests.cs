@@ -41,26 +41,4 @@ public class HangarRuleTests
         ScreenController.GoBack(); // nothing left to go back to
         Assert.Equal("101", Shown());
     }
-
-    [Fact]
-    public void EachLevelRewardIsGrantedOnce()
-    {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", GameRun.NewDataDir());
-        EngineLoop.Reset();
-        SavePrefs.Init();
-        PlayerInfoInitializer.Init();
-        SavePrefs.Set("LevelRewards_casesGain", new int[0]);
-        var rewards = PlayerLevelsList.GetAllRewards();
-        int last = Array.FindLastIndex(rewards, r => r.Type == LevelReward.RewardType.Money) + 2;
-        int coins = Money.Get(Money.Param.Money), crystals = Money.Get(Money.Param.PremiumMoney), instant = PlayerCases.InstantCaseCount;
-        for (int i = 0; i < 2; i++)
-            Hangar.LevelRewards.LevelRewards.CheckRewards(last);
-
-        var granted = rewards.Take(last - 1).ToArray();
-        var money = granted.Where(r => r.Type == LevelReward.RewardType.Money).Select(r => Hangar.LevelRewards.RewardFieldMoney.GetPrice(r.Value)).ToArray();
-        Assert.Equal(coins + money.Where(p => p.Type == Money.Param.Money).Sum(p => p.Value), Money.Get(Money.Param.Money));
-        Assert.Equal(crystals + money.Where(p => p.Type == Money.Param.PremiumMoney).Sum(p => p.Value), Money.Get(Money.Param.PremiumMoney));
-        Assert.Equal(instant + granted.Count(r => r.Type == LevelReward.RewardType.Case), PlayerCases.InstantCaseCount);
-        Assert.All(granted.Where(r => r.Type == LevelReward.RewardType.Unit), r => Assert.Equal(1, Units.Get(r.Value).Level));
-    }
 }

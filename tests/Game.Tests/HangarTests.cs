@@ -84,12 +84,15 @@ public class HangarTests
             $"click {Cases}CaseSlot.timer.gameObject.activeInHierarchy\n";
         var output = GameRun.Run(ToHangar + empty + $"click {Cases}CaseSlot.Click\nclick Hangar.NotePopup.message.text\nwait 0.2\nkey Space\nwait 1\n" +
             On("Hangar.NotePopup") + $"click PlayerInfo.PlayerCases.AddCase 0\nwait 30.5\nclick {Cases}CaseSlot.timer.seconds.text\n" +
-            $"wait 30\nclick {Cases}CaseSlot.openText.activeInHierarchy\nclick {Cases}CaseSlot.Click\nwait 1\nclick {Cases}CaseOpen.NextStep\n" +
-            $"wait 1\nclick {Cases}CaseOpen.NextStep\nwait 5\nclick {Cases}CaseOpen.coinsField.value.text\n" +
+            $"click {Cases}CaseSlot.openText.activeInHierarchy\nwait 30\nclick {Cases}CaseSlot.openText.activeInHierarchy\nclick {Cases}CaseSlot.Click\n" +
+            $"wait 1\nclick {Cases}CaseOpen.NextStep\nwait 1\nclick {Cases}CaseOpen.NextStep\nwait 5\nclick {Cases}CaseOpen.coinsField.value.text\n" +
+            $"click {Cases}CaseOpen.unitsExpField.value.text\nclick PlayerInfo.Units.Get Guardian\nclick PlayerInfo.Units.Get Medic\n" +
             $"click {Cases}CaseOpen.OnBackPressed\nwait 1\n" + On(Cases + "CaseOpen") + "click PlayerInfo.Money.Get Money\nclick PlayerInfo.PlayerCases.CaseCount\n" + empty);
-        var a = Expect("True|False|False|WIN A BATTLE TO GET A CASE|-|True|29|True|*|-|*|0|True|False|False", output);
-        Assert.Equal(a[8], a[10]);
-        Assert.InRange(int.Parse(a[10]), 50, 100);
+        var a = Expect("True|False|False|WIN A BATTLE TO GET A CASE|-|True|29|False|True|*|*|*|*|-|*|0|True|False|False", output);
+        Assert.Equal(a[9], a[14]);
+        Assert.InRange(int.Parse(a[14]), 50, 100);
+        // The experience goes to one of the two tanks the player has, both at 0 before.
+        Assert.Equal(int.Parse(a[10]), a[11..13].Sum(u => int.Parse(Regex.Match(u, "VacantExperience=(\\d+)").Groups[1].Value)));
     }
 
     [Fact] // job 12
@@ -109,13 +112,17 @@ public class HangarTests
     public void ALevelUpShowsTheWindowAndItsRewardOnce()
     {
         const string reload = "click Default.LoadLevel.Show Menu_scene\nwait 4\n";
+        const string granted = "click PlayerInfo.Money.Get Money\nclick PlayerInfo.Money.Get PremiumMoney\nclick PlayerInfo.Units.Get Sniper\n";
         var output = GameRun.Run(ToHangar + "click PlayerInfo.Money.Add Experience 300\n" + reload + "click Hangar.LevelUp.levelText.text\n" +
             "click Hangar.LevelUp.Close\nwait 1\n" + On("Hangar.LevelUp") + "click Hangar.GainRewardPopup.caseField.gameObject.activeSelf\n" +
-            "click Hangar.GainRewardPopup.Click\nwait 1\n" + On(Cases + "CaseOpen") + "click PlayerInfo.Money.Get Money\n" + reload +
-            On("Hangar.LevelUp") + "click PlayerInfo.Money.Get Money");
-        var a = Expect("3|-|True|True|*|-|*", output);
+            "click Hangar.GainRewardPopup.Click\nwait 1\n" + On(Cases + "CaseOpen") + "click PlayerInfo.Money.Get Money\nclick PlayerInfo.Money.Get PremiumMoney\n" +
+            "click PlayerInfo.Money.Add Experience 700\n" + reload + "click Hangar.LevelUp.levelText.text\n" + granted + reload + On("Hangar.LevelUp") + granted);
+        var a = Expect("3|-|True|True|*|*|6|*|*|*|-|*|*|*", output);
         Assert.InRange(int.Parse(a[4]), 300, 400); // coin,200 for level 2 and the level-3 case
-        Assert.Equal(a[4], a[6]);
+        // Levels 4-6: the Sniper, a map and 20 crystals; none of them twice.
+        Assert.Equal((a[4], a[4], int.Parse(a[5]) + 20), (a[7], a[11], int.Parse(a[8])));
+        Assert.Equal((a[8], a[9]), (a[12], a[13]));
+        Assert.Contains("Name=Sniper, VacantExperience=0, ExperienceForNextLevel=100, Level=1,", a[9]);
     }
 
     [Fact] // job 14

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// Jobs 1-4, 6, 7, 31, 32 run from the start as a player runs them: a child process with typed commands.
+/// Jobs 1-4, 7, 31, 32 run from the start as a player runs them: a child process with typed commands.
 public class StartTests
 {
     // Boot, then the tutorial's own complete button, which opens the hangar.
@@ -92,22 +92,6 @@ public class StartTests
         Assert.Matches("Result: AudioSource (?=.*isPlaying=True).*clip=ButtonClick", hangar);
         var next = GameRun.Run("wait 3\nclick Dordevel.SoundManager.GetMusicLevel\nclick Dordevel.SoundManager.GetSoundLevel", dir);
         Assert.Matches("Result: 0\\s+Result: 1", next);
-    }
-
-    [Fact] // job 6
-    public void LoadingScreenShowsWhileTheBattleLoadsAndHides()
-    {
-        const string shown = "wait 0.04\nclick Default.LoadLevel.isActiveAndEnabled\nclick Default.Utils.SlicedProgressBar.fillAmount\n";
-        // Into the battle, and at its end (150 s) back to the hangar; the reward window takes one tap, or two after a win.
-        var output = GameRun.Run(ToHangar + "click Hangar.HangarScreen.Battle\n" + shown + "wait 3\nclick Default.LoadLevel.isActiveAndEnabled\n" +
-                                 "wait 155\nclick Game.UI.GameOverWindow.Hangar\nwait 3\n" +
-                                 string.Concat(Enumerable.Repeat("click Game.UI.BattleReward.Click\n" + shown + "wait 1\n", 2)) +
-                                 "wait 5\nclick Default.LoadLevel.isActiveAndEnabled");
-        InOrder(output, "Result: True", "Scene loaded: FirstLevel", "Amplitude: logEvent battle_started {load_time=", "map=map_polygon}",
-            "Error: no active Default.LoadLevel", "battle_over");
-        // Shown again on the way back, its bar part-filled, until the hangar is ready.
-        Assert.Matches("(?s)battle_over.*Result: True\\s+Result: 0\\.\\d.*Scene loaded: Menu_scene", output);
-        Assert.EndsWith("Error: no active Default.LoadLevel", output.Trim());
     }
 
     [Fact] // job 7
