@@ -13,10 +13,10 @@ namespace DG.Tweening
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
             => new Tweener(target, duration, () => { Vector3 a = target.localPosition; return e => target.localPosition = Vector3.Lerp(a, endValue, e); });
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
             => new Tweener(target, duration, () => { Quaternion a = target.rotation, b = Quaternion.Euler(endValue); return e => target.rotation = e >= 1f ? b : Quaternion.Lerp(a, b, e); });
 
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
             => new Tweener(target, duration, () => { Quaternion a = target.localRotation, b = Quaternion.Euler(endValue); return e => target.localRotation = e >= 1f ? b : Quaternion.Lerp(a, b, e); });
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)

@@ -9,8 +9,6 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum RotateMode { Fast }
-
     public abstract class Tween
     {
         public bool active = true;

@@ -4,7 +4,7 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
-        public float scaleFactor { get; set; } = 1f;
+        public float scaleFactor { get; } = 1f;
 
         // Layout is never deferred in the stand-in, so there is nothing to flush.
         public static void ForceUpdateCanvases() { }

@@ -16,7 +16,7 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public int pointerId { get; set; }
+        public int pointerId { get; }
     }
 
     public struct RaycastResult
@@ -36,7 +36,6 @@ namespace UnityEngine.EventSystems
                 if (s_Current == null) s_Current = new GameObject("EventSystem").AddComponent<EventSystem>();
                 return s_Current;
             }
-            set => s_Current = value;
         }
 
         private void OnEnable() { s_Current = this; }

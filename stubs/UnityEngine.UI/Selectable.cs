@@ -10,13 +10,7 @@ namespace UnityEngine.UI
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
     }
 
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : UnityEvent { }
-        private ButtonClickedEvent m_OnClick;
-
-        public ButtonClickedEvent onClick => m_OnClick ??= new ButtonClickedEvent();
-    }
+    public class Button : Selectable { }
 
     public class Toggle : Selectable
     {
@@ -35,18 +29,8 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
-        public class SubmitEvent : UnityEvent<string> { }
         [SerializeField] private string m_Text = "";
-        private OnChangeEvent m_OnValueChanged;
-        private SubmitEvent m_OnEndEdit;
 
-        public OnChangeEvent onValueChanged => m_OnValueChanged ??= new OnChangeEvent();
-        public SubmitEvent onEndEdit => m_OnEndEdit ??= new SubmitEvent();
-        public string text
-        {
-            get => m_Text;
-            set { value = value ?? ""; if (m_Text == value) return; m_Text = value; onValueChanged.Invoke(value); }
-        }
+        public string text { get => m_Text; set => m_Text = value ?? ""; }
     }
 }

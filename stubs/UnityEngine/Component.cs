@@ -80,7 +80,5 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.m_Done = true; }
-
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine types: Coroutine, YieldInstruction, WaitFor*, WaitWhile/WaitUntil, CustomYieldInstruction, AsyncOperation.
+// Stand-in for Unity's coroutine types: Coroutine, YieldInstruction, WaitFor*, WaitWhile, CustomYieldInstruction, AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { NextFrame, Seconds, FixedUpdate, EndOfFrame, Target }
+        internal enum Wait { NextFrame, Seconds, FixedUpdate, Target }
 
         internal readonly MonoBehaviour m_Owner;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
@@ -60,7 +60,6 @@ namespace UnityEngine
                 {
                     case WaitForSeconds w: m_Wait = Wait.Seconds; m_Until = Time.time + w.m_Seconds; return;
                     case WaitForFixedUpdate _: m_Wait = Wait.FixedUpdate; return;
-                    case WaitForEndOfFrame _: m_Wait = Wait.EndOfFrame; return;
                     case Coroutine c: m_Wait = Wait.Target; m_Target = c; return;
                     case AsyncOperation a: m_Wait = Wait.Target; m_Target = a; return;
                     case IEnumerator e: m_Stack.Push(e); continue;
@@ -77,8 +76,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     /// <summary>A yield that is checked once a frame after Update until keepWaiting is false.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -113,13 +110,6 @@ namespace UnityEngine
         readonly Func<bool> m_Predicate;
         public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => m_Predicate();
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
     }
 
     /// <summary>An operation that finishes over a few frames (scene loads).</summary>

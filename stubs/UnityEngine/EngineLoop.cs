@@ -63,7 +63,6 @@ namespace UnityEngine
             ResumeCoroutines(null);
             Broadcast("LateUpdate");
             DG.Tweening.DOTween.Tick(Time.s_DeltaTime, dt);
-            ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             Input.EndFrame();
             ProcessDestroys();
             SceneManager.AdvanceLoads();

@@ -30,7 +30,7 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public Transform transform => m_Transform;
         public int layer { get => m_Layer; set => m_Layer = value; }
-        public string tag { get => m_Tag; set => m_Tag = value; }
+        public string tag => m_Tag;
         public bool activeSelf => m_ActiveSelf;
 
         public bool activeInHierarchy

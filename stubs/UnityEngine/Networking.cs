@@ -31,8 +31,6 @@ namespace UnityEngine.Networking
                 return m_Request.isDone;
             }
         }
-
-        public override float progress => isDone ? 1 : 0;
     }
 
     public class UnityWebRequest : IDisposable

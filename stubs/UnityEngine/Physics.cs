@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyConstraints { FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
+    public enum RigidbodyConstraints { FreezePositionY = 4, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
     public enum RigidbodyInterpolation { None, Interpolate }
     public enum CollisionDetectionMode { Discrete, ContinuousSpeculative = 3 }
 
@@ -18,16 +18,14 @@ namespace UnityEngine
         [NonSerialized] public Vector3 velocity;
         [NonSerialized] private Quaternion? m_MoveRotation;
 
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+        public Quaternion rotation => transform.rotation;
         public void MoveRotation(Quaternion rot) => m_MoveRotation = rot;
 
         internal void Step(float dt)
         {
             if (m_MoveRotation.HasValue) { transform.rotation = m_MoveRotation.Value; m_MoveRotation = null; }
             if (isKinematic) return;
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
             velocity *= Mathf.Clamp01(1 - drag * dt);
             transform.position += velocity * dt;
         }

@@ -64,12 +64,11 @@ namespace UnityEngine
             return m;
         }
 
-        public Material sharedMaterial { get => Slots()[0]; set => Slots()[0] = value; }
-        public Material material { get => Own(0); set => Slots()[0] = value; }
+        public Material sharedMaterial => Slots()[0];
+        public Material material => Own(0);
         public Material[] materials
         {
             get { var all = new Material[Slots().Length]; for (int i = 0; i < all.Length; i++) all[i] = Own(i); return all; }
-            set => m_Materials = (Material[])value.Clone();
         }
     }
 

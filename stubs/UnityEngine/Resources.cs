@@ -76,7 +76,6 @@ namespace UnityEngine
             JsonDocument doc = File.Exists(file) ? JsonDocument.Parse(File.ReadAllText(file), s_JsonOptions) : null;
             try
             {
-                if (doc != null && doc.RootElement.TryGetProperty("$type", out var tn)) type = FindType(tn.GetString()) ?? type;
                 if (type.IsAbstract) return null;
                 var obj = (Object)Activator.CreateInstance(type, true);
                 obj.name = LastSegment(path);

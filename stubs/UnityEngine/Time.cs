@@ -14,7 +14,7 @@ namespace UnityEngine
         public static float unscaledTime => s_UnscaledTime;
         public static float realtimeSinceStartup => s_Realtime;
         public static float timeSinceLevelLoad => s_Time - s_LevelLoadTime;
-        public static float fixedDeltaTime { get => s_FixedDeltaTime; set => s_FixedDeltaTime = value > 0.0001f ? value : 0.0001f; }
+        public static float fixedDeltaTime => s_FixedDeltaTime;
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0 ? 0 : value; }
         public static int frameCount { get; internal set; }
 
@@ -22,7 +22,6 @@ namespace UnityEngine
         {
             s_DeltaTime = s_UnscaledDeltaTime = s_Time = s_UnscaledTime = s_Realtime = s_LevelLoadTime = 0;
             s_InFixedStep = false;
-            s_FixedDeltaTime = 0.02f;
             s_TimeScale = 1f;
             frameCount = 0;
         }
