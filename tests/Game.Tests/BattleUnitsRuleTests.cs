@@ -89,7 +89,7 @@ public class BattleUnitsRuleTests
         NewBattle();
         var medic = Spawn("Medic", 0, Vector3.zero);
         var mate = Spawn("Guardian", 0, Vector3.right * 2);
-        var enemy = Spawn("Striker", 1, Vector3.left * 2);
+        var enemy = Spawn("Striker", 1, new Vector3(-2, 0, 0));
         mate.UnitController.Hit(100, enemy.UnitController);
         enemy.UnitController.Hit(100, mate.UnitController);
 
@@ -101,14 +101,14 @@ public class BattleUnitsRuleTests
         Assert.Null(Object.FindObjectOfType<AffectorZoneObject>());
 
         // The mine is laid behind the medic, next to the teammate; the enemy drives over it twice.
-        enemy.transform.position = Vector3.left * 10;
+        enemy.transform.position = new Vector3(-10, 0, 0);
         medic.WeaponController.AddCooldown(Weapon.Purpose.Ultimate, 1);
         medic.WeaponController.Shoot(Weapon.Purpose.Ultimate, Vector3.forward);
         EngineLoop.Run(0.5f);
         var mine = Object.FindObjectOfType<AffectorZoneObject>();
         enemy.transform.position = mine.transform.position;
         EngineLoop.Run(0.5f);
-        enemy.transform.position = Vector3.left * 10;
+        enemy.transform.position = new Vector3(-10, 0, 0);
         EngineLoop.Run(0.5f);
         enemy.transform.position = mine.transform.position;
         EngineLoop.Run(0.5f);
