@@ -110,6 +110,8 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             case HideSideType.Alpha:
                 _showCoroutine = StartCoroutine(AlphaCoroutine(_startAlpha, true, () =>
                 {
+                    // A hide started meanwhile owns the element; its tween is left running.
+                    if (!_active) return;
                     InstantShow();
                     if (OnShow != null) OnShow();
                 }));
@@ -117,6 +119,8 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             case HideSideType.Scale:
                 _showCoroutine = StartCoroutine(ScaleCoroutine(_showSize, true, () =>
                 {
+                    // A hide started meanwhile owns the element; its tween is left running.
+                    if (!_active) return;
                     InstantShow();
                     if (OnShow != null) OnShow();
                 }));
@@ -127,6 +131,8 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             case HideSideType.MoveRight:
                 _showCoroutine = StartCoroutine(MoveCoroutine(_showPosition, true, () =>
                 {
+                    // A hide started meanwhile owns the element; its tween is left running.
+                    if (!_active) return;
                     InstantShow();
                     if (OnShow != null) OnShow();
                 }));
@@ -155,7 +161,8 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 
         _active = false;
         // A running show tween is only stopped when both tweens drive the same property. A
-        // fade-out must not freeze a slide-in that is still running.
+        // fade-out must not freeze a slide-in that is still running; that slide-in then ends
+        // without showing the element again.
         if (ShowType == HideType || (IsMoveType(ShowType) && IsMoveType(HideType)))
         {
             if (_showCoroutine != null) StopCoroutine(_showCoroutine);
@@ -491,7 +498,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
     }
 
     /// <summary>
-    /// Moves at a constant speed over ShowTime, even when hiding, so HideTime has no effect here.
+    /// Moves at a constant speed over ShowTime, or HideTime when hiding.
     /// The loop stops when the remaining distance reaches zero, and the last step snaps to the
     /// target.
     /// </summary>
@@ -504,13 +511,13 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
         {
             distance = (position - (Vector3)_screenMovingRectTransfrom.anchoredPosition).magnitude;
             // The speed is measured from the current position, so a tween that was interrupted
-            // part-way finishes in a full ShowTime at a lower speed.
-            speed = (position - (Vector3)_screenMovingRectTransfrom.anchoredPosition) / ShowTime;
+            // part-way finishes in a full ShowTime or HideTime at a lower speed.
+            speed = (position - (Vector3)_screenMovingRectTransfrom.anchoredPosition) / (show ? ShowTime : HideTime);
         }
         else
         {
             distance = (position - _screenMovingTransfrom.position).magnitude;
-            speed = (position - _screenMovingTransfrom.position) / ShowTime;
+            speed = (position - _screenMovingTransfrom.position) / (show ? ShowTime : HideTime);
         }
         while (distance > 0)
         {
@@ -588,7 +595,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
     IEnumerator AlphaCoroutine(float alpha, bool show, Action onEnd = null)
     {
         float distance = Mathf.Abs(alpha - _canvasGroup.alpha);
-        float speed = (alpha - _canvasGroup.alpha) / ShowTime;
+        float speed = (alpha - _canvasGroup.alpha) / (show ? ShowTime : HideTime);
         while (distance > 0)
         {
             float delta = speed * Time.unscaledDeltaTime;
@@ -632,7 +639,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
     IEnumerator ScaleCoroutine(Vector3 scale, bool show, Action onEnd = null)
     {
         float distance = (scale - _screenMovingTransfrom.localScale).magnitude;
-        Vector3 speed = (scale - _screenMovingTransfrom.localScale) / ShowTime;
+        Vector3 speed = (scale - _screenMovingTransfrom.localScale) / (show ? ShowTime : HideTime);
         while (distance > 0)
         {
             Vector3 delta = speed * Time.unscaledDeltaTime;

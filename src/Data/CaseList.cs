@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -146,7 +147,7 @@ namespace Data
 
                 // Versions are compared as floats, for example "1.2" < "1.10" is false because 1.2
                 // > 1.1. A text version lower than the asset's throws before any chest is changed.
-                if (newVersion == null || Convert.ToSingle(newVersion) < Convert.ToSingle(_current.Version))
+                if (newVersion == null || Convert.ToSingle(newVersion, CultureInfo.InvariantCulture) < Convert.ToSingle(_current.Version, CultureInfo.InvariantCulture))
                 {
                     throw new ArgumentException("version from GD is not correct");
                 }
@@ -171,6 +172,7 @@ namespace Data
                         // that follow replace them rather than adding to them.
                         case "ID":
                             int id = Convert.ToInt32(values[1]);
+                            chest = null;
                             for (int j = 0; j < _current.items.Count; j++)
                             {
                                 if (_current.items[j].ID == id)
@@ -190,17 +192,16 @@ namespace Data
                         case "Name":
                             // A field row with no open chest stops parsing there. The version is
                             // then not updated, but LoadEnd still runs.
-                            if (chest == null) return;
+                            if (chest == null) { LoadEnd(); return; }
                             chest.Name = values[1].Replace("\r", string.Empty);
                             break;
                         case "TimeToOpen":
-                            if (chest == null) return;
-                            // Commas are turned into dots so "2,5" and "2.5" read alike.
-                            // Convert.ToSingle still uses the current culture.
-                            chest.TimeToOpen = Convert.ToSingle(values[1].Replace(',', '.'));
+                            if (chest == null) { LoadEnd(); return; }
+                            // Commas are turned into dots so "2,5" and "2.5" read alike in any culture.
+                            chest.TimeToOpen = Convert.ToSingle(values[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                             break;
                         case "Resourses":
-                            if (chest == null) return;
+                            if (chest == null) { LoadEnd(); return; }
                             // Grows the array by one for each drop row, so three rows give a
                             // three-element array.
                             var n = new Case.DropResourse[chest.Resourses.Length + 1];

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Default.Utils;
 using Game.Unit;
 using PlayerInfo;
@@ -137,6 +138,7 @@ namespace Data
       public static void LoadFromGD(Action onFinish)
       {
          onLoadEnd = onFinish;
+         loadEndCall = 0;
 
          if (instance == null)
          {
@@ -231,13 +233,13 @@ namespace Data
                         // Setting level-1 health stores the base value directly. HealthLevelUp
                         // from a later column does not alter it, because level 1 subtracts
                         // nothing.
-                        unit.SetHealth(float.Parse(value), 1);
+                        unit.SetHealth(float.Parse(value, CultureInfo.InvariantCulture), 1);
                         break;
                      case "HealthLevelUp":
-                        unit.HealthLevelUp = float.Parse(value);
+                        unit.HealthLevelUp = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                      case "MoveSpeed":
-                        unit.MoveSpeed = float.Parse(value);
+                        unit.MoveSpeed = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                   }
                }
@@ -298,8 +300,8 @@ namespace Data
       }
 
       /// <summary>
-      /// The callback is cleared after firing, so extra completions do nothing. The counter is
-      /// never reset, so a second LoadFromGD would fire on its first completion.
+      /// The callback is cleared after firing, so extra completions do nothing. LoadFromGD resets
+      /// the counter, so each load waits for both of its sheets.
       /// </summary>
       private static void LoadEnd()
       {

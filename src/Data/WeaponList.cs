@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Default.Utils;
 using Game.Unit;
 using UnityEngine;
@@ -33,7 +34,7 @@ namespace Data
       /// </summary>
       public static void Init()
       {
-         if (instance != null)
+         if (instance != null && itemsDictionary != null)
          {
             return;
          }
@@ -160,43 +161,43 @@ namespace Data
                   switch (headerFields[j])
                   {
                      case "Damage":
-                        weapon.SetDamage(float.Parse(value), 1);
+                        weapon.SetDamage(float.Parse(value, CultureInfo.InvariantCulture), 1);
                         break;
                      case "ValueLevelUp":
-                        weapon.ValueLevelUp = float.Parse(value);
+                        weapon.ValueLevelUp = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                      case "BurstVolume":
                         weapon.BurstVolume = int.Parse(value);
                         break;
                      case "ScatterAngle":
-                        weapon.ScatterAngle = float.Parse(value);
+                        weapon.ScatterAngle = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                      case "Range":
-                        weapon.Range = float.Parse(value);
+                        weapon.Range = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                      case "BulletSpeed":
-                        weapon.BulletSpeed = float.Parse(value);
+                        weapon.BulletSpeed = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                      case "ComboMax":
                         weapon.SetComboMax(int.Parse(value), 1);
                         break;
                      case "ComboRegenerationSpeed":
-                        weapon.ComboRegenerationSpeed = float.Parse(value);
+                        weapon.ComboRegenerationSpeed = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                      case "BurstDelay":
-                        weapon.BurstDelay = float.Parse(value);
+                        weapon.BurstDelay = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                      case "AimDelay":
-                        weapon.AimDelay = float.Parse(value);
+                        weapon.AimDelay = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                      case "ShotDuration":
-                        weapon.ShotDuration = float.Parse(value);
+                        weapon.ShotDuration = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                      case "AffectTime":
-                        weapon.SetAffectTime(float.Parse(value), 1);
+                        weapon.SetAffectTime(float.Parse(value, CultureInfo.InvariantCulture), 1);
                         break;
                      case "PlaceTime":
-                        weapon.PlaceTime = float.Parse(value);
+                        weapon.PlaceTime = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                   }
                }

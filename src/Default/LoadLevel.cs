@@ -40,8 +40,8 @@ namespace Default
             if (instance == null)
             {
                 instance = Instantiate(Resources.Load<LoadLevel>("LoadLevel"));
-                DontDestroyOnLoad(instance.gameObject);
             }
+            DontDestroyOnLoad(instance.gameObject);
         }
 
         public static void Show(string sceneName)

@@ -20,7 +20,11 @@ namespace Dordevel
 
         private void Awake()
         {
-            GenerateManager();
+            if (instance != null && instance != this)
+            {
+                Destroy(gameObject);
+                return;
+            }
 
             MusicSource = new GameObject("MusicSource").AddComponent<AudioSource>();
             MusicSource.transform.parent = transform;
@@ -41,6 +45,7 @@ namespace Dordevel
                 Sources.list.Add(source);
             }
 
+            GenerateManager();
             DontDestroyOnLoad(gameObject);
         }
 

@@ -83,6 +83,7 @@ namespace Hangar
 
 		private void OnDestroy()
 		{
+			Units.OnUnitSelected.RemoveListener(SpawnUnit);
 			SavePrefs.Save();
 		}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Data;
@@ -64,9 +65,12 @@ public class CoreTests
         var health = UnitsInfo.GetUnit(unitName).GetHealth(1);
         var experience = UnitsInfo.GetLevel(3).Experience;
 
+        foreach (var name in new[] { "instance", "itemsDictionary" }) // as on a first start
+            typeof(WeaponList).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Environment.SetEnvironmentVariable("WEB_HOST_OVERRIDE", "http://127.0.0.1:9");
         int done = 0;
         WeaponList.LoadFromGD(() => done++);
+        Assert.Equal(damage, WeaponList.GetWeapon(weaponId).GetDamage(1)); // while the sheet loads
         UnitsInfo.LoadFromGD(() => done++);
         CaseList.LoadFromGD(() => done++);
         for (int i = 0; i < 500 && done < 3; i++)
@@ -77,6 +81,42 @@ public class CoreTests
         Assert.Equal(damage, WeaponList.GetWeapon(weaponId).GetDamage(1));
         Assert.Equal(health, UnitsInfo.GetUnit(unitName).GetHealth(1));
         Assert.Equal(experience, UnitsInfo.GetLevel(3).Experience);
+    }
+
+    [Fact]
+    public void SheetDecimalsReadAlikeOnACommaDecimalDevice()
+    {
+        NewEngine();
+        var weapon = WeaponList.GetWeapon(0);
+        var range = weapon.Range;
+        using var server = GameRun.ServeSheets(q => q.Contains("gid=736101548") ? "1\tRange\n0\t21.5\n" : null, out var port);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Environment.SetEnvironmentVariable("WEB_HOST_OVERRIDE", $"http://127.0.0.1:{port}");
+        bool done = false;
+        WeaponList.LoadFromGD(() => done = true);
+        for (int i = 0; i < 500 && !done; i++)
+            EngineLoop.Frame(0.02f);
+        Environment.SetEnvironmentVariable("WEB_HOST_OVERRIDE", null);
+        CultureInfo.CurrentCulture = culture;
+        var loaded = WeaponList.GetWeapon(0).Range;
+        weapon.Range = range;
+        Assert.Equal(21.5f, loaded);
+    }
+
+    [Fact]
+    public void ASoundManagerPlacedInASceneAppliesTheSavedLevelsAndAnotherOneIsRemoved()
+    {
+        NewEngine();
+        PlayerPrefs.SetFloat("musicLevel", 0.5f);
+        PlayerPrefs.SetFloat("soundLevel", 0.25f);
+        var manager = new GameObject("SoundManager").AddComponent<SoundManager>();
+        Assert.Equal(0.5f * 0.33f, manager.MusicSource.volume, 4);
+        Assert.All(manager.Sources.list, s => Assert.Equal(0.25f, s.volume));
+
+        new GameObject("SoundManager").AddComponent<SoundManager>(); // the scene is loaded again
+        EngineLoop.Frame(0.02f);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<SoundManager>());
     }
 
     [Fact]

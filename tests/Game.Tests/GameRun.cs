@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 
 namespace Game.Tests;
 
@@ -15,6 +18,29 @@ public static class GameRun
     /// startScene: a scene to start in place of the boot scene (e.g. "ExampleScene").
     public static string Run(string script, string dataDir = null, IDictionary<string, string> env = null, int timeoutMs = 120000, string startScene = null)
         => RunFull(script, dataDir, env, timeoutMs, startScene).Output;
+
+    /// A config-sheet server on this machine: each request's query (the sheet's gid) gets sheetFor's text, or 404 for null.
+    public static HttpListener ServeSheets(Func<string, string> sheetFor, out int port)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        port = ((IPEndPoint) probe.LocalEndpoint).Port;
+        probe.Stop();
+        var server = new HttpListener();
+        server.Prefixes.Add($"http://127.0.0.1:{port}/");
+        server.Start();
+        _ = Task.Run(() =>
+        {
+            while (server.IsListening)
+            {
+                var ctx = server.GetContext();
+                var sheet = sheetFor(ctx.Request.Url.Query);
+                ctx.Response.StatusCode = sheet != null ? 200 : 404;
+                using (var w = new StreamWriter(ctx.Response.OutputStream)) w.Write(sheet ?? "");
+            }
+        });
+        return server;
+    }
 
     public static Result RunFull(string script, string dataDir = null, IDictionary<string, string> env = null, int timeoutMs = 120000, string startScene = null)
     {

@@ -32,11 +32,12 @@ public class HangarTests
         var output = GameRun.Run($"wait 1\nclick {UI}MainMenuScreen.ShowPopup\nwait 1\n" + On(UI + "PopupExample") + "key Escape\nwait 1\n" +
             On(UI + "PopupExample", UI + "MainMenuScreen") + $"click {UI}MainMenuScreen.GoToNext\nwait 1\n" +
             $"click {UI}SecondScreen.GoBack\nwait 1\n" + On(UI + "MainMenuScreen", UI + "SecondScreen") +
-            $"click {UI}MainMenuScreen.ShowPopup\nwait 1\nclick {UI}PopupExample.GoNext\nwait 1\n" +
-            $"click {UI}SecondScreen.GoToNext\nwait 2\nclick {UI}ThirdScreen.GoToNext\nwait 1\nclick {UI}ForthScreen.GoBack\nwait 1\n" +
+            $"click {UI}MainMenuScreen.ShowPopup\nwait 1\nclick {UI}PopupExample.GoNext\nwait 1\n" + On(UI + "PopupExample", UI + "SecondScreen") +
+            "key Escape\nwait 1\n" + On(UI + "MainMenuScreen") + $"click {UI}MainMenuScreen.GoToNext\nwait 1\n" + // back from it closes it, not the popup
+            $"click {UI}SecondScreen.GoToNext\nwait 0.1\nkey Escape\nwait 2\nclick {UI}ThirdScreen.GoToNext\nwait 1\nclick {UI}ForthScreen.GoBack\nwait 1\n" +
             On(UI + "ThirdScreen") + $"click {UI}ThirdScreen.GoToNext\nwait 1\nclick {UI}ForthScreen.GoToNext\nwait 2\n" +
             On(UI + "MainMenuScreen", UI + "SuperButton"), startScene: "ExampleScene");
-        Expect("True|-|True|True|-|True|True|True", output);
+        Expect("True|-|True|True|-|-|True|True|True|True|True", output); // Back waits for the scene it leaves for
         Assert.Matches("Scene loaded: ExampleScene2(?:[\\s\\S]*?ForthScreen says: This is argument!){2}[\\s\\S]*?Scene loaded: ExampleScene\\s", output);
     }
 

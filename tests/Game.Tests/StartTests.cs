@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using Xunit;
 
 namespace Game.Tests;
@@ -37,27 +34,10 @@ public class StartTests
     [Fact] // job 2 (a failed fetch: every other test boots with the sheets unreachable)
     public void ConfigSheetsReplaceTheAssetValues()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint) probe.LocalEndpoint).Port;
-        probe.Stop();
-        using var server = new HttpListener();
-        server.Prefixes.Add($"http://127.0.0.1:{port}/");
-        server.Start();
-        _ = Task.Run(() =>
-        {
-            while (server.IsListening)
-            {
-                var ctx = server.GetContext();
-                // Weapons, units (with a published sheet's CRLF line ends) and unit levels.
-                var q = ctx.Request.Url.Query;
-                var sheet = q.Contains("gid=1029475680") ? "Experience\tMoney\n100\t50\n250\t120\n777\t300\n"
-                    : q.Contains("gid=1977167146") ? "1\tMoveSpeed\r\nGuardian\t7\r\n"
-                    : q.Contains("gid=736101548") ? "1\tRange\n0\t21\n" : null;
-                ctx.Response.StatusCode = sheet != null ? 200 : 404;
-                using (var w = new StreamWriter(ctx.Response.OutputStream)) w.Write(sheet ?? "");
-            }
-        });
+        // Weapons, units (with a published sheet's CRLF line ends) and unit levels.
+        using var server = GameRun.ServeSheets(q => q.Contains("gid=1029475680") ? "Experience\tMoney\n100\t50\n250\t120\n777\t300\n"
+            : q.Contains("gid=1977167146") ? "1\tMoveSpeed\r\nGuardian\t7\r\n"
+            : q.Contains("gid=736101548") ? "1\tRange\n0\t21\n" : null, out var port);
         var output = GameRun.Run("wait 3\nclick Data.UnitsInfo.GetLevel 3\nclick Data.WeaponList.GetWeapon 0\nclick Data.UnitsInfo.GetUnit Guardian",
             env: new Dictionary<string, string> { ["WEB_HOST_OVERRIDE"] = $"http://127.0.0.1:{port}" });
         Assert.Contains("Scene loaded: Tutorial_scene", output);

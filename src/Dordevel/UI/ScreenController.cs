@@ -174,24 +174,24 @@ namespace Dordevel.UI
                 if (currentScreen is AbstractPopup && _screenStack.Count > 0)
                 {
                     IScreen nextScreen = _screenStack.Peek();
+                    // The pending state is set before the hide starts, so the back key and further
+                    // Show calls wait for the load.
+                    _waitForLoadedScene = sceneName;
+                    _pendingArgs = args;
+                    _pendingType = typeof (T);
                     nextScreen.Hide(() =>
                     {
-                        // The pending state is set only when the hide completes, so the back key
-                        // and further Show calls stay live during the animation.
-                        _waitForLoadedScene = sceneName;
-                        _pendingArgs = args;
-                        _pendingType = typeof (T);
                         SceneManager.LoadSceneAsync(sceneName);
                     });
                     currentScreen.Hide(null);
                 }
                 else if(!(currentScreen is AbstractPopup))
                 {
+                    _waitForLoadedScene = sceneName;
+                    _pendingArgs = args;
+                    _pendingType = typeof (T);
                     currentScreen.Hide(() =>
                     {
-                        _waitForLoadedScene = sceneName;
-                        _pendingArgs = args;
-                        _pendingType = typeof (T);
                         SceneManager.LoadSceneAsync(sceneName);
                     });
 
@@ -227,12 +227,13 @@ namespace Dordevel.UI
 
             if (nextIsScreen)
             {
-                // A popup over a screen: the new screen is pushed, and the screen underneath hides
-                // before it shows. _currentScreen is not changed on this path.
+                // A popup over a screen: the popup closes, the screen underneath stays history and
+                // hides before the new screen shows, and focus moves to the new screen.
                 if (currentIsPopup && _screenStack.Count > 0)
                 {
                     IScreen peek = _screenStack.Peek();
-                    _screenStack.Push(nextScreen);
+                    _currentScreen = nextScreen;
+                    currentScreen.Hide(null);
                     peek.Hide(() =>
                     {
                         nextScreen.Show(args);
@@ -240,7 +241,8 @@ namespace Dordevel.UI
                 }
                 else if (currentIsPopup)
                 {
-                    _screenStack.Push(nextScreen);
+                    _currentScreen = nextScreen;
+                    currentScreen.Hide(null);
                     nextScreen.Show(args);
                 }
                 else if (currentIsScreen)

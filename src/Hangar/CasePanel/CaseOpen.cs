@@ -216,8 +216,8 @@ namespace Hangar.CasePanel
 			animationOver = true;
 			showSequence.OnComplete(() =>
 			{
-				ShowGetButton();
 				animationOver = true;
+				ShowGetButton();
 				caseIcon.rectTransform.anchoredPosition = openedCasePosition;
 				// Snaps every field to its end state so an early completion leaves the same layout
 				// as the full tween.
@@ -259,7 +259,7 @@ namespace Hangar.CasePanel
 		public void NextStep()
 		{
 			if (showSequence != null && showSequence.IsActive() && showSequence.IsPlaying() && !showSequence.IsComplete())
-				showSequence.onComplete();
+				showSequence.Kill(true);
 			if (openCaseNext)
 				OpenCase();
 			if (animationOver)
@@ -269,7 +269,7 @@ namespace Hangar.CasePanel
 		public override void Hide(Action onHideCallback)
 		{
 			if (showSequence != null && showSequence.IsActive())
-				showSequence.Kill(true);
+				showSequence.Kill();
 			base.Hide(onHideCallback);
 		}
 	}

@@ -43,7 +43,15 @@ namespace Hangar.CasePanel
 
 		public void Hide()
 		{
+			if (seporatorAnimation != null)
+				seporatorAnimation.Kill();
 			gameObject.SetActive(false);
+		}
+
+		private void OnDestroy()
+		{
+			if (seporatorAnimation != null)
+				seporatorAnimation.Kill();
 		}
 
 		public void Refresh()
