@@ -81,8 +81,8 @@ public class HangarTests
     public void ASlotCountsDownAndAReadyCaseOpensWithItsLoot()
     {
         // An empty slot shows its empty message, and neither the open label nor the timer.
-        const string empty = $"click {Cases}CaseSlot.emptyMessage.activeInHierarchy\nclick {Cases}CaseSlot.openText.activeInHierarchy\n" +
-            $"click {Cases}CaseSlot.timer.gameObject.activeInHierarchy\n";
+        const string empty = $"click {Cases}CaseSlot.emptyMessage.activeInHierarchy\nclick {Cases}CaseSlot.openText.activeSelf\n" +
+            $"click {Cases}CaseSlot.timer.gameObject.activeSelf\n";
         var output = GameRun.Run(ToHangar + empty + $"click {Cases}CaseSlot.Click\nclick Hangar.NotePopup.message.text\nwait 0.2\nkey Space\nwait 1\n" +
             On("Hangar.NotePopup") + $"click PlayerInfo.PlayerCases.AddCase 0\nwait 30.5\nclick {Cases}CaseSlot.timer.seconds.text\n" +
             $"click {Cases}CaseSlot.openText.activeInHierarchy\nwait 30\nclick {Cases}CaseSlot.openText.activeInHierarchy\nclick {Cases}CaseSlot.Click\n" +

@@ -45,6 +45,8 @@ namespace Hangar.CasePanel
 				bottomShadow.SetActive(false);
 				speedUpButton.SetActive(false);
 				icon.gameObject.SetActive(false);
+				timer.Hide();
+				openText.SetActive(false);
 				emptyMessage.SetActive(true);
 				return;
 			}
