@@ -80,7 +80,7 @@ namespace Game
                     {
                         // location never exceeds TeamVolume - 1, so on the opposing team isSimilar
                         // is always false and any unit may repeat there.
-                        bool isSimilar = isVenom ? Mathf.Abs(selfId - location) == 1 : location > TeamVolume - 1;
+                        bool isSimilar = isVenom ? Mathf.Abs(selfId - unitId) == 1 : location > TeamVolume - 1;
                         var newUnit = isSimilar ? UnitsInfo.GetUnitRandom(bannedUnits) : UnitsInfo.GetUnitRandom(null);
                         bannedUnits.Add(newUnit);
                         teams[teamId].Add(new Teammate(newUnit, level, BotNames.GetName()));

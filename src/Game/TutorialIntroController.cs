@@ -203,6 +203,8 @@ namespace Game
 					}
 				}
 
+				// A shot fired in an earlier stage does not count for this one.
+				lastShootWeaponId = int.MinValue;
 				bool stageCopmplete = false;
 				do
 				{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Canvas, CanvasGroup, UnityEngine.UI.CanvasScaler and RectTransformUtility: one screen-space overlay, canvas at the origin, scale 1.
+// Stand-in for Unity's Canvas, CanvasRenderer, CanvasGroup, UnityEngine.UI.CanvasScaler and RectTransformUtility: one screen-space overlay, canvas at the origin, scale 1.
 namespace UnityEngine
 {
     [RequireComponent(typeof(RectTransform))]
@@ -9,6 +9,8 @@ namespace UnityEngine
         // Layout is never deferred in the stand-in, so there is nothing to flush.
         public static void ForceUpdateCanvases() { }
     }
+
+    public sealed class CanvasRenderer : Component { }
 
     public class CanvasGroup : Behaviour
     {

@@ -9,8 +9,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests;
 
-/// Respawn, cover and the mode rules, in a map scene of the start loaded in this process; the bots lose
-/// their AI after set-up so that only the test moves, hits and kills.
+/// Respawn, cover, the mode rules, the tutorial, health bars and a bot's choice, in a scene of the start loaded in
+/// this process; the bots lose their AI after set-up so that only the test moves, hits and kills.
 [Collection("Engine")]
 public class BattleModesRuleTests
 {
@@ -31,6 +31,79 @@ public class BattleModesRuleTests
             u.UnitController.SetControl(null);
         }
         EngineLoop.Run(0.1f);
+    }
+
+    /// What the run printed (Debug.Log and caught exceptions go to the console).
+    internal static string Printed(System.Action run)
+    {
+        var (old, log) = (System.Console.Out, new System.IO.StringWriter());
+        System.Console.SetOut(log);
+        try { run(); }
+        finally { System.Console.SetOut(old); }
+        return log.ToString();
+    }
+
+    [Fact] // job 7
+    public void AShotFiredInAnEarlierStageDoesNotCompleteTheStageThatAsksForIt()
+    {
+        Battle("Tutorial_scene");
+        string Hint() => Object.FindObjectOfType<Dordevel.LocalizeText>().ID;
+        Player.WeaponController.Shoot(Weapon.Purpose.Basic, Vector3.forward);
+        Player.transform.position = Vector3.zero; // the move stage's trigger
+        EngineLoop.Run(0.5f);
+        Assert.Equal("tutorial_intro_shoot", Hint());
+        Player.WeaponController.Shoot(Weapon.Purpose.Basic, Vector3.forward);
+        EngineLoop.Run(0.5f);
+        Assert.Equal("tutorial_intro_targets", Hint());
+    }
+
+    [Fact] // job 23
+    public void BotAtLowHealthAttacksALoneWeakerEnemy()
+    {
+        Battle("FirstLevel");
+        var (bot, enemy) = (GameInfo.Units.First(u => u != Player && u.UnitController.Team == Team), Enemy);
+        bot.transform.position = new Vector3(0, 0, 60); // far from the pickups and the other enemies
+        enemy.transform.position = new Vector3(0, 0, 70);
+        bot.UnitController.Hit(bot.UnitController.Health * 0.6f, enemy.UnitController);
+        enemy.UnitController.Hit(enemy.UnitController.Health * 0.8f, Player.UnitController);
+        // Attacking the enemy at 0.2 weighs sqrt((0.4 - 0.2) / 0.4), above holding ground (0.6 with two whole teammates).
+        var log = Printed(() =>
+        {
+            bot.gameObject.AddComponent<AI.TankDuelist2>().Init(bot, Object.FindObjectOfType<MapInfo>());
+            EngineLoop.Run(1);
+        });
+        Assert.Contains(bot.UnitController.Name + " is AggressiveAttack", log);
+    }
+
+    [Fact] // job 29
+    public void EveryAllyGetsAHealthBarPastTheFirstFifteenAndABarShownAgainTakesEachHitOnce()
+    {
+        Battle("FirstLevel");
+        for (int i = 0; i < 14; i++)
+        {
+            var u = UnitObject.Create("Ally" + i, Data.UnitsInfo.GetUnit("Medic"), 1);
+            u.UnitController.SetTeam(Team);
+            u.UnitController.SetName(u.name);
+            GameInfo.AddUnit(u);
+            u.transform.position = new Vector3(3 * i - 20, 0, -40);
+            u.UnitController.Init();
+        }
+        EngineLoop.Run(0.3f);
+        Assert.Equal(GameInfo.Units.Count, Object.FindObjectsOfType<HealthBar>().Count(b => b.Active));
+
+        var bar = Object.FindObjectOfType<HealthBarsController>().GetComponentsInChildren<HealthBar>(true).First(b => !b.Active);
+        var text = bar.transform.Find("damageText").GetComponent<Text>();
+        var (enemy, other) = (Enemy.UnitController, GameInfo.Units.Last(u => u.UnitController.Team != Team).UnitController);
+        bar.Show(enemy, null, Color.red);
+        bar.Hide();
+        bar.Show(enemy, null, Color.red);
+        enemy.Hit(10, Player.UnitController);
+        Assert.Equal("-10", text.text);
+        EngineLoop.Run(1);
+        bar.Show(other, null, Color.red);
+        other.Hit(5, Player.UnitController);
+        enemy.Hit(7, Player.UnitController);
+        Assert.Equal("-5", text.text);
     }
 
     [Fact] // job 27

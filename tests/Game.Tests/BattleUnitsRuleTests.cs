@@ -84,6 +84,21 @@ public class BattleUnitsRuleTests
     }
 
     [Fact]
+    public void AWeaponButtonOfAUnitWithoutThatWeaponStaysQuiet()
+    {
+        NewBattle();
+        var unit = Spawn("Guardian", 0, Vector3.zero);
+        unit.Weapons.Remove(Weapon.Purpose.Ultimate);
+        var input = Object.Instantiate(Resources.Load<GameObject>(Game.UI.InputWeapon.AssetPath)).GetComponentInChildren<Game.UI.InputWeapon>();
+        var log = BattleModesRuleTests.Printed(() =>
+        {
+            input.Init(unit.WeaponController);
+            EngineLoop.Run(0.1f);
+        });
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
     public void HealSpotHealsTeammatesOnlyAndAMineHitsOneEnemyOnce()
     {
         NewBattle();

@@ -26,8 +26,8 @@ namespace Game.AI
         /// </summary>
         public Vector3 GetRound(Vector3 from, float minDist, float maxDist, Vector3 forward, float recomendedDot = 1)
         {
-            var big = NearestPoints(from, RoundBig, minDist, maxDist, forward, 1);
-            var small = NearestPoints(from, RoundSmall, minDist, maxDist, forward, 1);
+            var big = NearestPoints(from, RoundBig, minDist, maxDist, forward, recomendedDot);
+            var small = NearestPoints(from, RoundSmall, minDist, maxDist, forward, recomendedDot);
             int max = Mathf.Max(big.Count, small.Count);
             for (int i = 0; i < max; i++)
             {
@@ -67,7 +67,7 @@ namespace Game.AI
         public Vector3 GetFreePoint(Vector3 from, float minDist, float maxDist, Vector3 forward, float recomendedDot = 1)
         {
             var arr = NearestPoints(from, new EnemyRespPoint[] { RoundBig, RoundSmall, OtherPoints }, minDist,
-                maxDist, forward, 1);
+                maxDist, forward, recomendedDot);
             
             for (int i = 0; i < arr.Count; i++)
             {

@@ -417,8 +417,7 @@ namespace Game.AI
 						}
 					}
 					float crystalPointCrystalsWeight = 0f;
-					float unitToDistan = Mathf.Sqrt(unitToDistanSquare);
-					if(unitToDistan < 10f)
+					if(unitToDistanSquare < 10f)
                     {
 						crystalPointCrystalsWeight = 0.9f;
                     }
@@ -627,7 +626,7 @@ namespace Game.AI
 			{
 				// Attack only when the cheapest group costs no more than this bot's own health
 				// fraction.
-				return Mathf.Sqrt(unit.UnitController.HealthAmount - bestTargetWeight / unit.UnitController.HealthAmount);
+				return Mathf.Sqrt((unit.UnitController.HealthAmount - bestTargetWeight) / unit.UnitController.HealthAmount);
 			}
 			return 0;
 		}
@@ -893,7 +892,7 @@ namespace Game.AI
 					{
 						walkPosition = FindRandomPositionAround(movePosition, 3, 5);
 						retryCount--;
-						if(retryCount < 4)
+						if(retryCount == 0)
                         {
 							break;
                         }
@@ -914,7 +913,7 @@ namespace Game.AI
 					do
 					{
 						walkPosition = FindRandomPositionAround(movePosition, bushCollider.bounds.size.x * 0.3f, bushCollider.bounds.size.x);
-						if (retryCount < 4)
+						if (--retryCount == 0)
 						{
 							break;
 						}
@@ -962,7 +961,7 @@ namespace Game.AI
 				offset = Vector3.forward * UnityEngine.Random.Range(minDistance, maxDistance) * (UnityEngine.Random.value > 0.5f ? 1 : -1);
 				offset = Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0) * offset;
 			}
-			while (attemps >= 4 && !CheckPosition(from, from + offset));
+			while (!CheckPosition(from, from + offset) && --attemps > 0);
 			if (attemps == 0) return from;
 			return from + offset;
 		}

@@ -87,11 +87,11 @@ namespace Game.UI
                 showTween.Kill(false);
             }
             // Clears the previous state first, which also hands back any skull from the last
-            // target.
+            // target and drops its listeners.
             InstantHide();
 
             _target = target;
-            // Listeners are added on every Show and never removed here.
+            // Listeners are added on every Show; InstantHide removes them.
             _target.OnInit.AddListener(OnTargetInit);
             _target.OnHit.AddListener(OnTargetHit);
             _target.OnHeal.AddListener(OnTargetHeal);
@@ -155,6 +155,13 @@ namespace Game.UI
                 _skull.transform.parent = this.transform.parent;
                 _skull.gameObject.SetActive(false);
                 _skull = null;
+            }
+            if (_target != null)
+            {
+                _target.OnInit.RemoveListener(OnTargetInit);
+                _target.OnHit.RemoveListener(OnTargetHit);
+                _target.OnHeal.RemoveListener(OnTargetHeal);
+                _target.OnDie.RemoveListener(OnTargetDie);
             }
             Active = false;
         }

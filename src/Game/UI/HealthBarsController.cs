@@ -35,7 +35,7 @@ namespace Game.UI
         public void Init(DestroyableObject playerTank)
         {
             this.playerTank = playerTank;
-            // The pool is 15 bars; with more targets than that, healthBars[0] runs out and throws.
+            // The pool starts at 15 bars; Refresh clones more when only one is left free.
             healthBarsParent.GenerateObjects(15);
             healthBars = healthBarsParent.GetComponentsInChildren<HealthBar>().ToList();
             for (int i = 0; i < healthBars.Count; i++)
@@ -87,6 +87,13 @@ namespace Game.UI
             {
                 if (!activeHealthBars.ContainsKey(targets[i]))
                 {
+                    if (healthBars.Count == 1)
+                    {
+                        var bar = healthBars.GetElementOrClone(1);
+                        bar.gameObject.SetActive(true);
+                        bar.Init();
+                        bar.InstantHide();
+                    }
                     activeHealthBars.Add(targets[i], healthBars[0]);
                     activeHealthBarsKeys.Add(targets[i]);
                     var color = enemyColor;

@@ -5,7 +5,7 @@ using static Weapon;
 
 namespace Game.UI
 {
-	[RequireComponent(typeof(RectTransform), typeof(Renderer))]
+	[RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
 	public class InputShootButton : MonoBehaviour
 	{
 		[SerializeField] Image fill;
@@ -63,7 +63,7 @@ namespace Game.UI
 
 		private void Update()
 		{
-			if(fill)
+			if(fill && owner)
 			{
 				float comboMaxTime = owner.WeaponController.GetComboMax(purpose);
                 float cooldown = owner.WeaponController.GetCooldown(purpose);

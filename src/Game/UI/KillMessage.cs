@@ -67,8 +67,7 @@ namespace Game.UI
             }
 
             showSequence = DOTween.Sequence();
-            // The fade-out also uses showSpeed; hideSpeed is not read here.
-            showSequence.Append(canvasGroup.DOFade(0, canvasGroup.alpha * showSpeed));
+            showSequence.Append(canvasGroup.DOFade(0, canvasGroup.alpha * hideSpeed));
             showSequence.onComplete = () => this.gameObject.SetActive(false);
             showSequence.SetUpdate(true);
         }

@@ -92,9 +92,8 @@ namespace Game.Unit
 
         private void OnTriggerExit(Collider other)
         {
-            // Leaving any cover-layer trigger clears cover, even if it is not the collider that
-            // was stored.
-            if (other.gameObject.layer == 9 || hideCollider == other)
+            // Only leaving the stored cover-layer trigger clears cover.
+            if (other.gameObject.layer == 9 && hideCollider == other)
                 hideCollider = null;
         }
 

@@ -104,6 +104,11 @@ namespace Game.Unit
             Target = Target;
         }
 
+        private void OnDestroy()
+        {
+            GameInfo.OnHit.RemoveListener(OnHit);
+        }
+
         private void FixedUpdate()
         {
             // The ultimate does not regenerate over time; it charges only through OnHit from
