@@ -101,11 +101,12 @@ public class HangarTests
     {
         var output = GameRun.Run(ToHangar + $"click PlayerInfo.PlayerCases.AddCase 1\nwait 1\nclick {Cases}CaseSlot.Click\nwait 1\nclick {Cases}CaseBoost.price.text\n" +
             $"wait 300\nclick {Cases}CaseBoost.price.text\nclick {Cases}CaseBoost.Boost\nclick Hangar.NotePopup.message.text\n" + On(Cases + "CaseBoost") +
-            $"wait 0.2\nkey Space\nwait 1\nclick PlayerInfo.Money.Add PremiumMoney 5\nclick {Cases}CaseBoost.Boost\nwait 1\n" +
-            On(Cases + "CaseBoost", Cases + "CaseOpen") + "click PlayerInfo.Money.Get PremiumMoney");
-        // The rare case's 600 s cost 10 crystals, half of them 5; all 5 are spent, its loot gives 5 to 9.
-        var a = Expect("True|10|5|Not enough crystals|True|-|True|*", output);
-        Assert.InRange(int.Parse(a[7]), 5, 9);
+            $"wait 0.2\nkey Space\nwait 1\nclick PlayerInfo.Money.Add PremiumMoney 5\nclick {Cases}CaseBoost.Boost\nclick {Cases}CaseBoost.Boost\nwait 1\n" +
+            On(Cases + "CaseBoost", Cases + "CaseOpen") + $"click {Cases}CaseOpen.NextStep\nwait 1\nclick {Cases}CaseOpen.NextStep\nwait 5\n" +
+            $"click {Cases}CaseOpen.getButton.activeSelf\nclick PlayerInfo.Money.Get PremiumMoney");
+        // The rare case's 600 s cost 10 crystals, half of them 5; all 5 are spent, its loot gives 5 to 9. A double tap opens it once.
+        var a = Expect("True|10|5|Not enough crystals|True|-|True|True|*", output);
+        Assert.InRange(int.Parse(a[8]), 5, 9);
         Assert.Contains("logEvent case_open {id=1}", output);
     }
 

@@ -60,6 +60,9 @@ namespace Hangar.CasePanel
 
 		public void Boost()
 		{
+			// A second tap while the popup hides finds the case already boosted.
+			if (caseRow == null)
+				return;
 			Price cost = GetPrice();
 			if (!Money.Check(cost))
 			{
@@ -70,13 +73,15 @@ namespace Hangar.CasePanel
 
 			Money.Add(-cost);
 			// PlayerCases.CaseBoost saves the row, so it must be open by now.
-			caseRow.OpenAt = Default.Utils.SynchronizedTime.Time;
-			PlayerCases.CaseBoost(caseRow);
+			var row = caseRow;
+			caseRow = null;
+			row.OpenAt = Default.Utils.SynchronizedTime.Time;
+			PlayerCases.CaseBoost(row);
 
 			// Closed before the callback, so the case opening does not stack on this popup.
 			OnBackPressed();
 			if (onOpen != null)
-				onOpen(caseRow);
+				onOpen(row);
 		}
 	}
 }
