@@ -119,7 +119,6 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             case HideSideType.Scale:
                 _showCoroutine = StartCoroutine(ScaleCoroutine(_showSize, true, () =>
                 {
-                    // A hide started meanwhile owns the element; its tween is left running.
                     if (!_active) return;
                     InstantShow();
                     if (OnShow != null) OnShow();
@@ -131,7 +130,6 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             case HideSideType.MoveRight:
                 _showCoroutine = StartCoroutine(MoveCoroutine(_showPosition, true, () =>
                 {
-                    // A hide started meanwhile owns the element; its tween is left running.
                     if (!_active) return;
                     InstantShow();
                     if (OnShow != null) OnShow();
