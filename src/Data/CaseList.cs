@@ -204,10 +204,10 @@ namespace Data
                             if (chest == null) { LoadEnd(); return; }
                             // Grows the array by one for each drop row, so three rows give a
                             // three-element array.
-                            var n = new Case.DropResourse[chest.Resourses.Length + 1];
+                            var drops = new Case.DropResourse[chest.Resourses.Length + 1];
                             for (int j = 0; j < chest.Resourses.Length; j++)
                             {
-                                n[j] = chest.Resourses[j];
+                                drops[j] = chest.Resourses[j];
                             }
                             Case.DropResourse drop = new Case.DropResourse();
                             // A type other than Money or PremiumMoney keeps the default Type of a
@@ -225,8 +225,8 @@ namespace Data
                             drop.MinCount = Convert.ToInt32(values[2]);
                             drop.MaxCount = Convert.ToInt32(values[3]);
 
-                            n[n.Length - 1] = drop;
-                            chest.Resourses = n;
+                            drops[drops.Length - 1] = drop;
+                            chest.Resourses = drops;
                             break;
                     }
                 }

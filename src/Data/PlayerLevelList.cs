@@ -43,9 +43,9 @@ namespace Data
                 return instance.levelInfos[level-2].ExpToLevel;
             }
             
-            var d = instance.levelInfos[instance.levelInfos.Length-1].ExpToLevel - instance.levelInfos[instance.levelInfos.Length-2].ExpToLevel;
+            var step = instance.levelInfos[instance.levelInfos.Length-1].ExpToLevel - instance.levelInfos[instance.levelInfos.Length-2].ExpToLevel;
             
-            return instance.levelInfos[instance.levelInfos.Length-1].ExpToLevel + (level-1-instance.levelInfos.Length)*d;
+            return instance.levelInfos[instance.levelInfos.Length-1].ExpToLevel + (level-1-instance.levelInfos.Length)*step;
         }
 
         public static Sprite GetFrame(int level)

@@ -100,7 +100,7 @@ namespace Data
 
       public static Unit GetUnit(string name)
       {
-         return Instance.namedUnits.TryGetValue(name, out var weapon) ? weapon : null;
+         return Instance.namedUnits.TryGetValue(name, out var unit) ? unit : null;
       }
 
       /// <summary>

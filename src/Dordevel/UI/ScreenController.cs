@@ -173,13 +173,13 @@ namespace Dordevel.UI
                 // load starts from that screen's hide callback.
                 if (currentScreen is AbstractPopup && _screenStack.Count > 0)
                 {
-                    IScreen nextScreen = _screenStack.Peek();
+                    IScreen screenBelow = _screenStack.Peek();
                     // The pending state is set before the hide starts, so the back key and further
                     // Show calls wait for the load.
                     _waitForLoadedScene = sceneName;
                     _pendingArgs = args;
                     _pendingType = typeof (T);
-                    nextScreen.Hide(() =>
+                    screenBelow.Hide(() =>
                     {
                         SceneManager.LoadSceneAsync(sceneName);
                     });
