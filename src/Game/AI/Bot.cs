@@ -22,14 +22,14 @@ namespace Game.AI
            {
                // Each ratio is capped at 1. The +2 and +5 keep the ratios finite when there are no
                // deaths or no games.
-               float min = Mathf.Min(1f, (float)PlayerInfo.PlayerStatistics.Get(PlayerInfo.PlayerStatistics.ParamType.Kill) /
-                                           ((float)PlayerInfo.PlayerStatistics.Get(PlayerInfo.PlayerStatistics.ParamType.Death) + 2f)) +
+               float ratioSum = Mathf.Min(1f, (float)PlayerInfo.PlayerStatistics.Get(PlayerInfo.PlayerStatistics.ParamType.Kill) /
+                                           (PlayerInfo.PlayerStatistics.Get(PlayerInfo.PlayerStatistics.ParamType.Death) + 2f)) +
                          Mathf.Min(1f, (float) PlayerInfo.PlayerStatistics.Get(PlayerInfo.PlayerStatistics.ParamType.GameWon) /
-                                       ((float) PlayerInfo.PlayerStatistics.Get(PlayerInfo.PlayerStatistics.ParamType.GameStart) + 5f));
+                                       (PlayerInfo.PlayerStatistics.Get(PlayerInfo.PlayerStatistics.ParamType.GameStart) + 5f));
                // Example: 8 kills, 2 deaths gives min(1, 8/4) = 1; 5 wins, 5 starts gives 5/10 =
                // 0.5. Then (1.5 ± 0.1) * 0.5 is about 0.7 to 0.8, and the result is clamped to
                // 0..1.
-               return Mathf.Clamp01((min + Random.Range(-0.1f, 0.1f)) * 0.5f);
+               return Mathf.Clamp01((ratioSum + Random.Range(-0.1f, 0.1f)) * 0.5f);
            } 
         }
         

@@ -650,11 +650,11 @@ namespace Game.AI
 				if (cos < 0.1f) continue;
 				// Full weight inside 20% of that distance, falling linearly to 0 at 80%. For
 				// example, 0.5 gives 0.5. The cosine factor then maps 0.1..1 to about 0.5..1.
-				float buttonCenterWeidht = toCenter < 0.2f ? 1.0f : (0.8f - toCenter) * 1.667f;
-				buttonCenterWeidht *= cos * 0.554f + 0.445f;
-				if (buttonCenterWeidht > resultAmbushWieght)
+				float bushWeight = toCenter < 0.2f ? 1.0f : (0.8f - toCenter) * 1.667f;
+				bushWeight *= cos * 0.554f + 0.445f;
+				if (bushWeight > resultAmbushWieght)
 				{
-					resultAmbushWieght = buttonCenterWeidht;
+					resultAmbushWieght = bushWeight;
 					bushCollider = buhesAround[i];
 				}
 			}
