@@ -54,22 +54,22 @@ namespace Game
         {
             Reset();
             // A slot from 0 to 5 for the player: slots 0-2 fall in team 0 and 3-5 in team 1, so
-            // venom is the player's team index.
+            // playerTeam is the player's team index.
             int selfId = UnityEngine.Random.Range(0, TeamVolume * TeamsCount);
-            int venom = selfId / TeamVolume;
+            int playerTeam = selfId / TeamVolume;
             float diff = Bot.Difficulty;
             List<UnitsInfo.Unit> bannedUnits = new List<UnitsInfo.Unit>();
             int unitId = 0;
             for (int teamId = 0; teamId < TeamsCount; teamId++)
             {
                 bannedUnits.Clear();
-                bool isVenom = teamId == venom;
+                bool isPlayerTeam = teamId == playerTeam;
                 for (int location = 0; location < TeamVolume; location++)
                 {
                     // Player's team rolls levels in [-1-diff, 2-diff] and the other team in
                     // [-2+diff, 1+diff]; with diff 0.5 these are [-1.5, 1.5] and [-1.5, 1.5]. The
                     // result is then clamped to at least 1.
-                    int levelAdd = isVenom ? Mathf.RoundToInt(UnityEngine.Random.Range(-1f - diff, 2f - diff)) : Mathf.RoundToInt(UnityEngine.Random.Range(-2f + diff, 1f + diff));
+                    int levelAdd = isPlayerTeam ? Mathf.RoundToInt(UnityEngine.Random.Range(-1f - diff, 2f - diff)) : Mathf.RoundToInt(UnityEngine.Random.Range(-2f + diff, 1f + diff));
                     int level = Mathf.Max(1, PlayerInfo.Units.SelectedUnit.Level + levelAdd);
                     if (unitId == selfId)
                     {
@@ -80,7 +80,7 @@ namespace Game
                     {
                         // location never exceeds TeamVolume - 1, so on the opposing team isSimilar
                         // is always false and any unit may repeat there.
-                        bool isSimilar = isVenom ? Mathf.Abs(selfId - unitId) == 1 : location > TeamVolume - 1;
+                        bool isSimilar = isPlayerTeam ? Mathf.Abs(selfId - unitId) == 1 : location > TeamVolume - 1;
                         var newUnit = isSimilar ? UnitsInfo.GetUnitRandom(bannedUnits) : UnitsInfo.GetUnitRandom(null);
                         bannedUnits.Add(newUnit);
                         teams[teamId].Add(new Teammate(newUnit, level, BotNames.GetName()));
