@@ -186,7 +186,7 @@ namespace Game.UI
             UpdateHealth();
         }
 
-        private void OnTargetHeal(DestroyableObject victim, DestroyableObject damager, float heal)
+        private void OnTargetHeal(DestroyableObject victim, DestroyableObject healer, float heal)
         {
             AnimateHealthChange(heal);
             UpdateHealth();
@@ -265,9 +265,9 @@ namespace Game.UI
                 return -100 * Vector2.one;
             }
             // Divides by the canvas scale to turn pixel positions into canvas units.
-            var pos1_x = screenPosition.x / _canvasTransform.localScale.x;
-            var pos1_y = screenPosition.y / _canvasTransform.localScale.y;
-            return new Vector2(pos1_x, pos1_y);
+            var x = screenPosition.x / _canvasTransform.localScale.x;
+            var y = screenPosition.y / _canvasTransform.localScale.y;
+            return new Vector2(x, y);
         }
     }
 }

@@ -143,8 +143,8 @@ namespace Game.UI
 
 			// A non-aimable weapon released off its button does not fire; aimable weapons and
 			// releases on the button do.
-			bool simpleShoot = !Aiming && !RectTransformUtility.RectangleContainsScreenPoint(AimingButton.RectTransform, eventData.position);
-			if (!simpleShoot)
+			bool cancelShot = !Aiming && !RectTransformUtility.RectangleContainsScreenPoint(AimingButton.RectTransform, eventData.position);
+			if (!cancelShot)
 			{
 				UpdateJoystick(ScreenToRect(eventData.position));
 				// A tap fires with a zero direction; only a real drag passes an aim direction.
