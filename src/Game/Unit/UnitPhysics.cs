@@ -73,7 +73,7 @@ namespace Game.Unit
         public void Look(Vector3 direction)
         {
             // Offset for better camera view
-            float offsetAngle = -10;
+            float offsetAngle = forwardOffsetAngle;
             Quaternion forwardOffset = Quaternion.Euler(0, offsetAngle, 0);
 
             Quaternion toLook = forwardOffset * Quaternion.LookRotation(direction);

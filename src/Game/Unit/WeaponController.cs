@@ -234,11 +234,11 @@ namespace Game.Unit
             Target = null;
         }
 
-        private void OnHit(DestroyableObject victim, DestroyableObject killer, float damage)
+        private void OnHit(DestroyableObject victim, DestroyableObject damager, float damage)
         {
             // Only damage to enemies by this unit charges the ultimate, and not while the last
             // shot was the ultimate, so it cannot feed itself.
-            if (killer == Unit.UnitController && victim && victim.Team != Unit.UnitController.Team && lastShootPurpose != Weapon.Purpose.Ultimate)
+            if (damager == Unit.UnitController && victim && victim.Team != Unit.UnitController.Team && lastShootPurpose != Weapon.Purpose.Ultimate)
             {
                 var w = GetWeapon(Weapon.Purpose.Ultimate);
                 // Fullness is read before adding, so the sound plays only on the hit that fills
