@@ -114,8 +114,7 @@ namespace PlayerInfo
         
         public static bool AddCase(int caseId)
         {
-            var cs = CaseList.GetCase(caseId);
-            return AddCase(cs);
+            return AddCase(CaseList.GetCase(caseId));
         }
 
         /// <summary>
@@ -158,8 +157,7 @@ namespace PlayerInfo
 
         public static bool AddCase(string caseName)
         {
-            var cs = CaseList.GetCase(caseName);
-            return AddCase(cs);
+            return AddCase(CaseList.GetCase(caseName));
         }
 
         public static int CaseCount => cases.Count;

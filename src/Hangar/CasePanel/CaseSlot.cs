@@ -98,11 +98,11 @@ namespace Hangar.CasePanel
 			// Rechecks readiness because the callback may run with a row that is still locked.
 			if (row == null || (row.OpenAt - Default.Utils.SynchronizedTime.Time).TotalSeconds > 0.0)
 				return;
-			Case case1 = Data.CaseList.GetCase(row.CaseID);
+			Case caseInfo = Data.CaseList.GetCase(row.CaseID);
 			ScreenController.Show<CaseOpen>(new object[]
 			{
 				PlayerCases.OpenCase(row),
-				case1
+				caseInfo
 			});
 		}
 	}

@@ -38,7 +38,7 @@ namespace Hangar.CasePanel
 			gameObject.SetActive(true);
 			// Infinite loop of 0.5 s delays toggles the separators; the previous loop is killed
 			// above so Show can be called repeatedly.
-			seporatorAnimation = DOVirtual.DelayedCall(0.5f, SeporatorAction).SetLoops(-1);
+			seporatorAnimation = DOVirtual.DelayedCall(seporatorInterval, SeporatorAction).SetLoops(-1);
 		}
 
 		public void Hide()

@@ -55,7 +55,7 @@ namespace Hangar.UnitUpgrade
                 unlockInfo.SetActive(true);
 
                 // Stays 0 when no unit reward is found.
-                int lvl = 0;
+                int unlockExp = 0;
                 Data.LevelReward[] rewards = Data.PlayerLevelsList.GetAllRewards();
                 for (int i = 0; i < rewards.Length; i++)
                 {
@@ -63,13 +63,13 @@ namespace Hangar.UnitUpgrade
                     {
                         // Reward index i maps to level i + 2, converted to experience by
                         // ExpToLevel.
-                        lvl = Data.PlayerLevelsList.ExpToLevel(i + 2);
+                        unlockExp = Data.PlayerLevelsList.ExpToLevel(i + 2);
                         break;
                     }
                 }
 
                 unlockInfoText.text = Localizator.s("collect");
-                unlockInfoValue.text = lvl.ToString();
+                unlockInfoValue.text = unlockExp.ToString();
             }
             
             return unitRenderer.UnitObject;
